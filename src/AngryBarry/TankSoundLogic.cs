@@ -1,0 +1,69 @@
+using TelneRia.Engine;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace AngryBarry
+{
+	/// <summary>
+	/// Looping engine sound for a small tank. Volume fades linearly with camera distance, reaching
+	/// silence at 2000 units.
+	/// </summary>
+	class TankSoundLogic : SoundLogicUnit
+	{
+		bool mDelete = false;
+		bool mPaused = false;
+		float mVolume = 1;
+		float mPitch = 0;
+		bool mPlay = false;
+		bool mStop = false;
+
+		RomneySmallPawn mPawn;
+		TelneRia.Engine.Camera mCamera;
+
+		public TankSoundLogic(RomneySmallPawn mBus, TelneRia.Engine.Camera mCamera)
+		{
+			mPawn = mBus;
+			this.mCamera = mCamera;
+		}
+
+		public bool Play { get { return mPlay; } set { mPlay = value; } }
+		public bool Stop { get { return mStop; } set { mStop = value; } }
+		public bool DeleteMe { get { return mDelete; } }
+		public bool Paused { get { return mPaused; } }
+		public float Volume { get { return mVolume; } }
+		public float Pitch { get { return mPitch; } }
+
+		public SoundEffectInstance Initalize(SoundEffect mSound)
+		{
+			// Looping instance, starting at full volume, centre pan and no pitch change.
+			return mSound.Play(1, 0, 0, true);
+		}
+
+		public void Update()
+		{
+			// An undrawn pawn is muted before the deletion check, so a hidden pawn that gets
+			// deleted is never flagged for deletion.
+			if (mPawn.mDraw == false)
+			{
+				mVolume = 0;
+				return;
+			}
+
+
+			if (mPawn.Deleted)
+			{
+				mDelete = true;
+				return;
+			}
+
+			Vector2 cD = (mCamera.Position - mPawn.mBodyGeometry.Position);
+			float cDistance = (cD).Length() / 2000;
+            cDistance = MathHelper.Clamp(cDistance, 0, 1);
+
+            // Volume is capped at half, for example 0.5 * (1 - 1000 / 2000) = 0.25 at 1000 units.
+            mVolume = (1 - cDistance) * 0.5f;
+			mVolume *= mPawn.Alpha;
+		}
+	}
+}

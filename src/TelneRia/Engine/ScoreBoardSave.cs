@@ -1,0 +1,30 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
+
+using TelneRia.Engine.Sprites;
+using TelneRia.Engine.ParticleEffects;
+using TelneRia.Engine.LevelGeometry;
+using TelneRia.Engine.Menu;
+using TelneRia.Engine.ContentCreation;
+using TelneRia.Engine.Trails;
+using TelneRia.Engine;
+using TelneRia.Engine.SceneManagement;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework.Storage;
+
+
+namespace TelneRia.Engine
+{
+    /// <summary>
+    /// Container for all saved score boards, marked serializable for writing to storage.
+    /// </summary>
+    [Serializable()]
+    public struct ScoreBoardSave
+    {
+        public AngryBarry.ScoreBoard[] mScoreBoards;
+    }
+
+}
