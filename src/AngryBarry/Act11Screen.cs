@@ -103,7 +103,7 @@ namespace AngryBarry
 
             mNewScreen = "";
 
-            if (mButtons[(int)Controller.A])
+            if (mButtons[(int)ControlManager.Buttons.A])
             {
                 mNewScreen = "start_game";
                 mSettings["new_level"] = 0;
@@ -119,7 +119,7 @@ namespace AngryBarry
                 mLastButtons = mControllers[mSecondController].GetLastState();
                 mButtons = mControllers[mSecondController].GetState();
 
-                if (mButtons[(int)Controller.A])
+                if (mButtons[(int)ControlManager.Buttons.A])
                 {
                     mNewScreen = "start_game";
                     mSettings["new_level"] = 0;

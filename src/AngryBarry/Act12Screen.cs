@@ -8,8 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TelneRia.Engine;
-using TelneRia.MainGame.LevelGeometry;
-using TelneRia.MainGame;
 
 namespace AngryBarry
 {
@@ -92,7 +90,7 @@ namespace AngryBarry
             mLastButtons = mControllers[mNumber].GetLastState();
             mButtons = mControllers[mNumber].GetState();
 
-            if (mButtons[(int)ControlManager.ButtonID.START])
+            if (mButtons[(int)ControlManager.Buttons.Start])
             {
                 mSettings["pause"] = 1;
             }
@@ -109,7 +107,7 @@ namespace AngryBarry
                 mButtons = mControllers[mSecondaryController].GetState();
 
 
-                if (mButtons[(int)ControlManager.ButtonID.START])
+                if (mButtons[(int)ControlManager.Buttons.Start])
                 {
                     mSettings["pause"] = 1;
                 }

@@ -84,7 +84,7 @@ namespace AngryBarry
             mLastButtons = mControllers[mControllerIndex].GetLastState();
             mButtons = mControllers[mControllerIndex].GetState();
 
-            if (mButtons[(int)ControlMap.keypad4])
+            if (mButtons[(int)ControlManager.Buttons.A])
             {
                 mSettings["pause"] = 1;
             }
@@ -99,7 +99,7 @@ namespace AngryBarry
                 mLastButtons = mControllers[mControllerIndex].GetLastState();
                 mButtons = mControllers[mControllerIndex].GetState();
 
-                if (mButtons[(int)ControlMap.keypad4])
+                if (mButtons[(int)ControlManager.Buttons.A])
                 {
                     mSettings["pause"] = 1;
                 }

@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
-using TelneRia.Engine.Scripting;
-using TelneRia.Pawns;
 
 namespace AngryBarry
 {

@@ -930,9 +930,9 @@ namespace AngryBarry
             public FlagMovie()
                 : base(150)
             {
-                AddScalar(10.00f, 1.0f, 0, 25, 2.0f);
-                AddScalar(1.00f, 1.0f, 25, 100, 1.0f);
-                AddScalar(1.00f, 1.0f, 100, 150, 1.5f);
+                AddScalar(10.00f, 1.0f, 0, 25, 2.0f, 0);
+                AddScalar(1.00f, 1.0f, 25, 100, 1.0f, 0);
+                AddScalar(1.00f, 1.0f, 100, 150, 1.5f, 0);
 
                 AddScalar(1.00f, 0.0f, 0, 150, 2.0f, 1);
 

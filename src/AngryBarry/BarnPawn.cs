@@ -111,9 +111,8 @@ namespace AngryBarry
             }
             mAddForce = new Vector2();
 
-            // Plays the clang every frame it rests on the floor outside freefall, at quarter
-            // volume.
-            if (mOnFloor && !m_is_in_freefall)
+            // Plays the clang once on landing, at quarter volume.
+            if (mOnFloor && !mLastOnFloor)
             {
                 PlaySound(mSoundIDClang2, 0.25f, mResources);
             }

@@ -114,13 +114,13 @@ namespace AngryBarry
 			if (mMovementMode == 0)				// stand
 			{
 				mStrikeConnected = false;
-				// The shield flag allows ground attacks even while not on the floor.
-				if ((mOnFloor) || (mShield))
+				// Ground attacks are still allowed on the first frame after leaving the floor.
+				if ((mOnFloor) || (mLastOnFloor))
 				{
 					if (!mDucking)
 					{
-						if ((mButtonsState[(int)PawnController.Keys.SHIELD_UP]) ||
-							(mButtonsState[(int)PawnController.Keys.SHIELD_DOWN]))
+						if ((mButtonsState[(int)ControlManager.Buttons.Left]) ||
+							(mButtonsState[(int)ControlManager.Buttons.Right]))
 						{
 							SetAnimation(5);
 						}
@@ -135,8 +135,8 @@ namespace AngryBarry
 					}
 					// Press edge: the button is down now and was up last frame, so holding a
 					// button queues one move, not one per frame.
-					if ((mButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.X] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.X] == false))
 					{
 						mTriggers[0].Tag = "punch";
 						if (!mDucking)
@@ -157,8 +157,8 @@ namespace AngryBarry
 							}
 						}
 					}
-					if ((mButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.Y] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.Y] == false))
 					{
 						if (!mDucking)
 						{
@@ -171,8 +171,8 @@ namespace AngryBarry
 						}
 						State = "attack";
 					}
-					if ((mButtonsState[(int)PawnController.Keys.AIM] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.AIM] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.B] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.B] == false))
 					{
 						// Marks the next animation 11 as a grab attempt rather than a weapon
 						// swing; the trigger code clears it when the grab trigger fires.
@@ -224,13 +224,13 @@ namespace AngryBarry
 				if ((mCurrentAnimationID == 2) ||
 					((mCurrentAnimationID == 13) && (!mCombo1Ready) && (!mCombo2Ready))) // uppercut
 				{
-					if ((mButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.X] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.X] == false))
 					{
 						mComboStack.Enqueue(new MoveRecord(0, mComboTimer));
 					}
-					if ((mButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.Y] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.Y] == false))
 					{
 						mComboStack.Enqueue(new MoveRecord(1, mComboTimer));
 					}
@@ -238,13 +238,13 @@ namespace AngryBarry
 				}
 				else if (mCurrentAnimationID == 15)		// normal kick
 				{
-					if ((mButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.X] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.X] == false))
 					{
 						mComboStack.Enqueue(new MoveRecord(2, mComboTimer));
 					}
-					if ((mButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == true) &&
-						(mLastButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == false))
+					if ((mButtonsState[(int)ControlManager.Buttons.Y] == true) &&
+						(mLastButtonsState[(int)ControlManager.Buttons.Y] == false))
 					{
 						mComboStack.Enqueue(new MoveRecord(3, mComboTimer));
 					}
@@ -295,8 +295,8 @@ namespace AngryBarry
 			
 			else if (mMovementMode == 2)				// holding target
 			{
-				if ((mButtonsState[(int)PawnController.Keys.SHIELD_UP]) ||
-					(mButtonsState[(int)PawnController.Keys.SHIELD_DOWN]))
+				if ((mButtonsState[(int)ControlManager.Buttons.Left]) ||
+					(mButtonsState[(int)ControlManager.Buttons.Right]))
 				{
 					SetAnimation(6);
 				}
@@ -306,9 +306,9 @@ namespace AngryBarry
 				}
 				// The left button counts only on its press edge, while a held right button
 				// triggers every frame.
-				if (((mButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == true) &&
-					(mLastButtonsState[(int)PawnController.Keys.LEFT_BUTTON] == false)) ||
-					(mButtonsState[(int)PawnController.Keys.RIGHT_BUTTON] == true))
+				if (((mButtonsState[(int)ControlManager.Buttons.X] == true) &&
+					(mLastButtonsState[(int)ControlManager.Buttons.X] == false)) ||
+					(mButtonsState[(int)ControlManager.Buttons.Y] == true))
 				{
 					if(mGrabbedPawn != null)
 					{

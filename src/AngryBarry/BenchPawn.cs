@@ -115,7 +115,7 @@ namespace AngryBarry
 
             // The landing clang and dust fire only on the first frame of floor contact, not on
             // every frame spent resting.
-            if (mOnFloor && !mWasOnFloor)
+            if (mOnFloor && !mLastOnFloor)
             {
                 PlaySound(mSoundIDClang1, mResources);
 

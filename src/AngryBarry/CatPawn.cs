@@ -201,7 +201,7 @@ namespace AngryBarry
             {
                 if (!mDone)
                 {
-                    AudioManager.PlaySound("hit_shield");
+                    AudioManager.PlaySound("hit_shield", 1f, 0f);
                     // A deflected cat is not deleted. It fades over about 35 ticks, and
                     // GetDeadTest then removes it.
                     SetFade(1, 0, 1f / 35f);

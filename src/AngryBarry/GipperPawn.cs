@@ -7,10 +7,8 @@ namespace AngryBarry
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Input;
 
-	using TelneRia.Engine.MathLogic;
 	using TelneRia.Engine.LevelGeometry;
 	using TelneRia.Engine;
-	using TelneRia.Engine.Particles;
 
 	/// <summary>
 	/// A robot boss that patrols, punches, charges and jumps between layers.

@@ -92,7 +92,7 @@ namespace AngryBarry
             for (int i = 0; i < mControllers.Count; i++)
             {
                 bool[] tButtons = mControllers[i].GetState();
-                if (tButtons[(int)MenuInputType.START] || tButtons[(int)MenuInputType.ACCEPT] || tButtons[(int)MenuInputType.BACK])
+                if (tButtons[(int)ControlManager.Buttons.Start] || tButtons[(int)ControlManager.Buttons.A] || tButtons[(int)ControlManager.Buttons.Back])
                 {
                     if (Engine.mXBox == true)
                     {

@@ -54,7 +54,7 @@ namespace AngryBarry
 
             AddAnimation("mormon_walk", mResources);
             AddAnimation("mormon_attack", mResources);
-            AddAnimation("mormon_idle", mResources);
+            AddAnimation("mormon_stand", mResources);
             AddAnimation("catlady_throw", mResources);
             AddAnimation("mormon_hit", mResources);
             AddAnimation("mormon_dead", mResources);
@@ -758,7 +758,7 @@ namespace AngryBarry
 
         public override void Draw(SpriteBatch mSpriteBatch, bool mToTarget, float mZoomModify, float mAngleModify, Camera mCamera, ResourceLibrary mResources)
         {
-            if ((mOnFloor == false) && (c == false) && (mLastLastOnFloor == false))
+            if ((mOnFloor == false) && (mLastOnFloor == false) && (mLastLastOnFloor == false))
             {
                 mHealthBarAdjust = new Vector2(0, -60);
             }

@@ -1,4 +1,3 @@
-using TelneRia.DebugDraw;
 using TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
 using Microsoft.Xna.Framework;

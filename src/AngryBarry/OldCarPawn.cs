@@ -1,4 +1,3 @@
-using TelneRia.DebugDraw;
 using TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
 using Microsoft.Xna.Framework;
@@ -97,7 +96,7 @@ namespace AngryBarry
             // Any pending added force is applied once and then cleared.
             mAddForce = new Vector2();
             
-            if (mOnFloor == true && c == false)
+            if (mOnFloor == true && mLastOnFloor == false)
             {
                 PlaySound(mSoundIDClang2, 0.25f, mResources);
 

@@ -57,7 +57,7 @@ namespace AngryBarry
 
                // The state is read as held, not as newly pressed, so a button still held from the
                // previous screen leaves this one at once.
-               if (state[(int)Barry.ControlState.mBashAction] || state[(int)Barry.ControlState.mPunchAction])
+               if (state[(int)ControlManager.Buttons.B] || state[(int)ControlManager.Buttons.X])
                {
                     mNewScreen = "start_screen";
                }

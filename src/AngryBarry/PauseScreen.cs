@@ -70,18 +70,18 @@ namespace AngryBarry
 
 
             // Up and down react only on a fresh press, so holding a direction moves one step.
-            if (mButtons[(int)MenuInputType.UP] && !mLastButtons[(int)MenuInputType.UP])
+            if (mButtons[(int)ControlManager.Buttons.Up] && !mLastButtons[(int)ControlManager.Buttons.Up])
             {
                 mTimer = 0;
                 mCurrentOption--;
-                AudioManager.PlaySound(BarryMenuScreen.mSoundClick, 1.0f, 0.0f);
+                AudioManager.PlaySound(mSoundClick, 1.0f, 0.0f);
             }
 
-            else if (mButtons[(int)MenuInputType.DOWN] && !mLastButtons[(int)MenuInputType.DOWN])
+            else if (mButtons[(int)ControlManager.Buttons.Down] && !mLastButtons[(int)ControlManager.Buttons.Down])
             {
                 mTimer = 0;
                 mCurrentOption++;
-                AudioManager.PlaySound(BarryMenuScreen.mSoundClick, 1.0f, 0.0f);
+                AudioManager.PlaySound(mSoundClick, 1.0f, 0.0f);
             }
 
 
@@ -103,25 +103,25 @@ namespace AngryBarry
 
             // Accept acts while held, unlike Back, which needs a fresh press; setting "pause" to 2
             // resumes play.
-            if (mButtons[(int)MenuInputType.ACCEPT])
+            if (mButtons[(int)ControlManager.Buttons.A])
             {
                 if (mCurrentOption == 0)
                 {
-                    AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                    AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                     mSettings["pause"] = 2;
                 }
                 else if (mCurrentOption == 1)
                 {
-                    AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                    AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                     mNewScreen = "main_menu_screen";
                 }
                 mCurrentOption = 0;
 
             }
 
-            if (mButtons[(int)MenuInputType.BACK] && !mLastButtons[(int)MenuInputType.BACK])
+            if (mButtons[(int)ControlManager.Buttons.Back] && !mLastButtons[(int)ControlManager.Buttons.Back])
             {
-                AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                 mSettings["pause"] = 2;
             }
 
@@ -136,24 +136,24 @@ namespace AngryBarry
                 mButtons = mControllers[tControllerIndex2].GetState();
 
 
-                if (mButtons[(int)MenuInputType.ACCEPT])
+                if (mButtons[(int)ControlManager.Buttons.A])
                 {
                     if (mCurrentOption == 0)
                     {
-                        AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                        AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                         mSettings["pause"] = 2;
                     }
                     else if (mCurrentOption == 1)
                     {
-                        AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                        AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                         mNewScreen = "main_menu_screen";
                     }
                     mCurrentOption = 0;
                 }
 
-                if (mButtons[(int)MenuInputType.BACK] && !mLastButtons[(int)MenuInputType.BACK])
+                if (mButtons[(int)ControlManager.Buttons.Back] && !mLastButtons[(int)ControlManager.Buttons.Back])
                 {
-                    AudioManager.PlaySound(BarryMenuScreen.mSoundBack, 1.0f, 0.0f);
+                    AudioManager.PlaySound(mSoundBack, 1.0f, 0.0f);
                     mSettings["pause"] = 2;
                 }
             }

@@ -298,7 +298,7 @@ namespace AngryBarry {
 					// cleared here.
 					if(!mPoseDone)
 					{
-						Engine.AudioManager.PlaySound("voice_iambarry");
+						Engine.AudioManager.PlaySound("voice_iambarry", 1f, 0f);
 					}
 					mPoseDone = true;
 					SetAnimation(1);
@@ -443,7 +443,7 @@ namespace AngryBarry {
 			if(!mCollisionTest)
 				mRestingDirection = -new Vector2 (-mGroundDirection.Y, mGroundDirection.X);
 			
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.PUNCH] && !mLastButtonsState[(int)ControlManager.PlayerButtonList.PUNCH])
+			if(mButtonsState[(int)ControlManager.Buttons.X] && !mLastButtonsState[(int)ControlManager.Buttons.X])
 			{
 				Console.WriteLine(string.Concat(new object[] {
 					mBodyGeometry.Position.X,
@@ -489,7 +489,7 @@ namespace AngryBarry {
 			{
 				// Charging is released by the previous frame's button state, so it ends one tick
 				// after the button is let go.
-				if(!mLastButtonsState[(int)ControlManager.PlayerButtonList.CHARGE])
+				if(!mLastButtonsState[(int)ControlManager.Buttons.Y])
 				{
 					State = "walk";
 					mPunchHoldTimer = 0;
@@ -531,7 +531,7 @@ namespace AngryBarry {
 				mMovementMode = -1;
 			
 			mForceZoomOut = false;
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.ZOOM_OUT])
+			if(mButtonsState[(int)ControlManager.Buttons.RightTrigger])
 			{
 				mForceZoomOut = true;
 			}
@@ -550,7 +550,7 @@ namespace AngryBarry {
 				mStrikeable = true;
 				
 				// Ducking
-				if (mButtonsState[(int)ControlManager.PlayerButtonList.DOWN] && mCollisionTest && mOnFloor)
+				if (mButtonsState[(int)ControlManager.Buttons.Down] && mCollisionTest && mOnFloor)
 				{
 					Vector2 mSize = mBodySize;
 					mSize.Y /= 2;
@@ -564,7 +564,7 @@ namespace AngryBarry {
 				
 			
 				// Kick
-				if (mButtonsState[(int)ControlManager.PlayerButtonList.KICK]) {
+				if (mButtonsState[(int)ControlManager.Buttons.A]) {
 					// Jump high
 					mBodyGeometry.SubPosition = new Vector2(0,0);
 					mBodyGeometry.Size = mBodySize;
@@ -573,10 +573,10 @@ namespace AngryBarry {
 					{	
 						mBodyGeometry.KillVelocityY();
 						// ~Change levels
-						if (mButtonsState[(int)ControlManager.PlayerButtonList.UP]  && mLevelLayer == 0) {
+						if (mButtonsState[(int)ControlManager.Buttons.Up]  && mLevelLayer == 0) {
 							ChangeLayerUp(mGroundDirection, (AngryBarryLevel)mLevel);
 						}
-						else if(mButtonsState[(int)ControlManager.PlayerButtonList.DOWN] && mLevelLayer == 1) {
+						else if(mButtonsState[(int)ControlManager.Buttons.Down] && mLevelLayer == 1) {
 							ChangeLayerDown(mGroundDirection, (AngryBarryLevel)mLevel);
 						}
 						else
@@ -584,12 +584,12 @@ namespace AngryBarry {
 							Force = -mGroundDirection * 34500 * 1.35f * 1.22f;
 						}
 					}
-				} else if(mButtonsState[(int)ControlManager.PlayerButtonList.CHARGE] && State == "walk") {
+				} else if(mButtonsState[(int)ControlManager.Buttons.Y] && State == "walk") {
 					// Charged punch
 					mPunchHoldTimer++;
 				}
 				// Drop Kick
-				else if(mButtonsState[(int)ControlManager.PlayerButtonList.PUNCH] && !mLastButtonsState[(int)ControlManager.PlayerButtonList.PUNCH] && !mOnFloor && !mDucking)
+				else if(mButtonsState[(int)ControlManager.Buttons.X] && !mLastButtonsState[(int)ControlManager.Buttons.X] && !mOnFloor && !mDucking)
 				{
 					mDropKick = true;
 					State = "dropkick";
@@ -637,7 +637,7 @@ namespace AngryBarry {
 					// how later bashes are counted.
 					Drop(false, mResources, mParticleManager); // Careful to do this here, bash count will be off otherwise!
 				}
-				if(mButtonsState[(int)ControlManager.PlayerButtonList.THROW] && !mLastButtonsState[(int)ControlManager.PlayerButtonList.THROW] && mGrabbedPawn != null) {
+				if(mButtonsState[(int)ControlManager.Buttons.B] && !mLastButtonsState[(int)ControlManager.Buttons.B] && mGrabbedPawn != null) {
 					State = "walk";
 					Drop(true, mResources, mParticleManager);
 				}					
@@ -697,12 +697,12 @@ namespace AngryBarry {
 		bool WalkingControls(Vector2 mRestingDirection, GameTime mGameTime) {
 			bool mControlling = false;
 			// Pedal
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.LEFT]) {
+			if(mButtonsState[(int)ControlManager.Buttons.Left]) {
 				MoveLeft (mWalkSpeed, mGameTime);
 				mControlling = true;
 				mFaceRight = false;
 			}
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.RIGHT]) {
+			if(mButtonsState[(int)ControlManager.Buttons.Right]) {
 				MoveRight (mWalkSpeed, mGameTime);
 				mControlling = true;
 				mFaceRight = true;
@@ -712,9 +712,9 @@ namespace AngryBarry {
 		}
 		
 		bool DuckingControls(Vector2 mRestingDirection, GameTime mGameTime) {
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.LEFT])
+			if(mButtonsState[(int)ControlManager.Buttons.Left])
 				mFaceRight = false;
-			if(mButtonsState[(int)ControlManager.PlayerButtonList.RIGHT])
+			if(mButtonsState[(int)ControlManager.Buttons.Right])
 				mFaceRight = true;
 			return false;
 		}
@@ -757,13 +757,13 @@ namespace AngryBarry {
 			}
 			
 			// Remove friction if moving in both directions
-			if(mLastButtonsState[(int)ControlManager.PlayerButtonList.LEFT] && mButtonsState[(int)ControlManager.PlayerButtonList.RIGHT])
+			if(mLastButtonsState[(int)ControlManager.Buttons.Left] && mButtonsState[(int)ControlManager.Buttons.Right])
 			{
 				mStaticFriction = 1;
 				mKeneticFriction = 1;
 			}
 			else
-			if(mLastButtonsState[(int)ControlManager.PlayerButtonList.RIGHT] && mButtonsState[(int)ControlManager.PlayerButtonList.LEFT])
+			if(mLastButtonsState[(int)ControlManager.Buttons.Right] && mButtonsState[(int)ControlManager.Buttons.Left])
 			{
 				mStaticFriction = 1;
 				mKeneticFriction = 1;
@@ -960,7 +960,7 @@ namespace AngryBarry {
 		/// 120 ticks of flashing.
 		/// </summary>
 		protected void Hurt (float hp) {
-		Engine.AudioManager.PlaySound("barry_hurt");
+		Engine.AudioManager.PlaySound("barry_hurt", 1f, 0f);
                        if(mFlashTimer < 0)
                        {
 

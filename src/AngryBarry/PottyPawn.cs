@@ -126,9 +126,9 @@ namespace AngryBarry {
             mAddForce = new Vector2();
 
 
-            // This runs on every grounded frame, not only on landing, so the clang and the dust
-            // keep repeating while the potty rests.
-            if (mOnFloor && !mDead) {
+            // This runs on the frame the potty lands, so the clang and the dust come once per
+            // landing.
+            if (mOnFloor && !mLastOnFloor) {
                 base.PlaySound(mSoundIDClang2, 0.25f, mResources);
 
                 Vector2 lPos = mBodyGeometry.Position;
@@ -144,7 +144,7 @@ namespace AngryBarry {
                     new Vector2(),
                     -mGravity * 0.5f,
                     true,
-                    (int)GameProps.LEVEL_EVENTS.RIGID_ANIM_GROUND,
+                    14,
                     true,
                     SpriteEffects.None,
                     0,
@@ -160,7 +160,7 @@ namespace AngryBarry {
                     new Vector2(),
                     -mGravity * 0.5f,
                     true,
-                    (int)GameProps.LEVEL_EVENTS.RIGID_ANIM_GROUND,
+                    14,
                     true,
                     SpriteEffects.FlipHorizontally,
                     0,

@@ -212,7 +212,7 @@ namespace AngryBarry
 
                 AudioManager.PlaySound("rocket", 1.0f, 0.0f);
 
-                MissilePawn Rocket = new MissilePawn(this.BodyGeometry.Position + HoldOffset, mResources);
+                MissilePawn Rocket = new MissilePawn(this.mBodyGeometry.Position + HoldOffset, mResources);
                 Rocket.mBodyGeometry.PerspectiveScale = 1.08f;
                 Rocket.LevelLayer = 1;
                 // The rocket is sent in the direction opposite to FaceRight. The walk logic below

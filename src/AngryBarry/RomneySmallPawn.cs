@@ -8,8 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TelneRia.Engine;
-using TelneRia.MainGame.LevelGeometry;
-using TelneRia.MainGame;
+using Engine = TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
 
 namespace AngryBarry

@@ -5,12 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using TelneRia.Engine;
-using TelneRia.Engine.ParticleEffects;
 using TelneRia.Engine.LevelGeometry;
-using TelneRia.Engine.Menu;
-using TelneRia.Engine.ContentCreation;
-using TelneRia.Engine.Trails;
-using TelneRia.Engine.ParticleLogic;
 
 namespace AngryBarry
 {

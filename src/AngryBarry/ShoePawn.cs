@@ -8,8 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TelneRia.Engine;
-using TelneRia.MainGame.LevelGeometry;
-using TelneRia.MainGame;
+using Engine = TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
 
 namespace AngryBarry
@@ -124,7 +123,7 @@ namespace AngryBarry
 
             // Landing plays a clang and spawns two mirrored dust puffs, one at each edge of the
             // box.
-            if(mOnFloor && !mNotStepped)
+            if(mOnFloor && !mLastOnFloor)
             {
                 PlaySound(mSoundIDClang1, mResources);
              

@@ -1,4 +1,3 @@
-using TelneRia.DebugDraw;
 using TelneRia.Engine;
 using TelneRia.Engine.LevelGeometry;
 using Microsoft.Xna.Framework;
@@ -96,7 +95,7 @@ namespace AngryBarry
             // The added force is consumed every frame whatever its size.
             mAddForce = new Vector2();
 
-            if (mOnFloor == true && c == false)
+            if (mOnFloor == true && mLastOnFloor == false)
             {
                 PlaySound(mSoundIDClang1, mResources);
 

@@ -571,7 +571,7 @@ namespace AngryBarry
                         // attack 
                         if (!mCat)
                         {
-                            AudioManager.PlaySound("growl");
+                            AudioManager.PlaySound("growl", 1f, 0f);
 
                             State = "attack";
                             // The bite plays animation 1, then returns to escape.
@@ -582,7 +582,7 @@ namespace AngryBarry
                         }
                         else
                         {
-                            AudioManager.PlaySound("bark");
+                            AudioManager.PlaySound("bark", 1f, 0f);
 
                             mCat = false;
                             mAttackDistance = 140;

@@ -94,7 +94,7 @@ namespace TelneRia.Engine
             this.mDynamicContent1 = mContent[4];
             this.mDynamicContent2 = mContent[5];
         }
-        public void AddSoundEffect(string mLocation, string mName, int mDataSet)
+        public void AddSoundEffect(string mLocation, string mName, int mDataSet = 0)
         {
             // Registration only records the location, and Add throws on a duplicate name. Data
             // slots stay empty until FinalizeContentLists pads them with nulls.
@@ -102,7 +102,7 @@ namespace TelneRia.Engine
             mSoundEffectLocations.Add(mLocation);
             mSoundEffectSetIDs.Add(mDataSet);
         }
-        public void AddTexture(string mLocation, string mName, int mDataSet)
+        public void AddTexture(string mLocation, string mName, int mDataSet = 0)
         {
             mTextureIndex.Add(mName, mTextureLocations.Count);
             mTextureLocations.Add(mLocation);

@@ -4,14 +4,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 
-using TelneRia.Engine.Sprites;
-using TelneRia.Engine.ParticleEffects;
 using TelneRia.Engine.LevelGeometry;
-using TelneRia.Engine.Menu;
-using TelneRia.Engine.ContentCreation;
-using TelneRia.Engine.Trails;
 using TelneRia.Engine;
-using TelneRia.Engine.SceneManagement;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Storage;
 

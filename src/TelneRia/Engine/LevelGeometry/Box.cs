@@ -15,7 +15,7 @@ namespace TelneRia.Engine.LevelGeometry
         private Plane[] mPlanes;
         public Box(Vector2 mPosition, Vector2 mSize, float mScale) : base(mPosition, mScale)
         {
-            mType = GeometryType.Box;
+            mType = BOX;
             this.mPosition = mPosition;
             this.mSize = mSize;
             mPlanes = new Plane[4];

@@ -15,7 +15,7 @@ namespace TelneRia.Engine.LevelGeometry {
 
         public Circle(Vector2 mPosition, float mRadius, float mScale)
             : base(mPosition, mScale) {
-            mType = (int)GeometryEnum.CIRCLE;
+            mType = CIRCLE;
             this.mPosition = mPosition;
             this.mRadius = mRadius;
         }

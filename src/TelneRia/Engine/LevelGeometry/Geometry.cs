@@ -6,10 +6,22 @@ using TelneRia.Engine;
 
 namespace TelneRia.Engine.LevelGeometry {
     /// <summary>
+    /// What Collide returns: -1 never collides, 0 only touches (a corner or grazing contact), 1
+    /// overlaps.
+    /// </summary>
+    enum CollisionResult { NO_COLLISION = -1, CORNER_COLLISION = 0, COLLISON = 1 }
+
+    /// <summary>
     /// Base for physics bodies integrated with Verlet steps: velocity is never stored, only the
     /// previous position, so moving Position alone also changes the implied velocity.
     /// </summary>
     abstract class Geometry {
+        /// <summary>
+        /// Values of Type, one per collider shape.
+        /// </summary>
+        public const int CIRCLE = 0;
+        public const int BOX = 1;
+
         protected Vector2 mPosition;
         protected Vector2 mLastPosition;
         protected Vector2 mSubPosition;

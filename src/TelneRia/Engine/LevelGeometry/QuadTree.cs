@@ -47,7 +47,7 @@ namespace TelneRia.Engine.LevelGeometry
             {
                 Vector2 mTestIntersect;
                 float mTestDepth;
-                if (mInputGeometry[i].Type == Geometry.GeomType.GEOM_CIRCLE)
+                if (mInputGeometry[i].Type == Geometry.CIRCLE)
                 {
                     int mTestResult = mBoundingBox.Collide((Circle)mInputGeometry[i], out mTestIntersect, out mTestDepth);
                     if (mTestResult != -1)
@@ -55,7 +55,7 @@ namespace TelneRia.Engine.LevelGeometry
                         mNextGeometry.Add(mInputGeometry[i]);
                     }
                 }
-                else if (mInputGeometry[i].Type == Geometry.GeomType.GEOM_BOX)
+                else if (mInputGeometry[i].Type == Geometry.BOX)
                 {
                     int mTestResult = mBoundingBox.Collide((Box)mInputGeometry[i], out mTestIntersect, out mTestDepth);
                     if (mTestResult != -1)
@@ -110,7 +110,7 @@ namespace TelneRia.Engine.LevelGeometry
                 {
                     for (int i = 0; i < mGeometry.Count; i++)
                     {
-                        if (mTestGeometry.Type == Geometry.GeomType.GEOM_CIRCLE)
+                        if (mTestGeometry.Type == Geometry.CIRCLE)
                         {
                             mTestResult = mGeometry[i].Collide((Circle)mTestGeometry, out mTestIntersect, out mTestDepth);
                             if (mTestResult != -1)
@@ -119,7 +119,7 @@ namespace TelneRia.Engine.LevelGeometry
                                 break;
                             }
                         }
-                        else if (mTestGeometry.Type == Geometry.GeomType.GEOM_BOX)
+                        else if (mTestGeometry.Type == Geometry.BOX)
                         {
                             mTestResult = mGeometry[i].Collide((Box)mTestGeometry, out mTestIntersect, out mTestDepth);
                             if (mTestResult != -1)
@@ -135,14 +135,14 @@ namespace TelneRia.Engine.LevelGeometry
                 else
                 {
                     bool mTestPassed = false;
-                    if (mTestGeometry.Type == Geometry.GeomType.GEOM_CIRCLE)
+                    if (mTestGeometry.Type == Geometry.CIRCLE)
                     {
                         if (mBoundingBox.Collide((Circle)mTestGeometry, out mTestIntersect, out mTestDepth) != -1)
                         {
                             mTestPassed = true;
                         }
                     }
-                    else if (mTestGeometry.Type == Geometry.GeomType.GEOM_BOX)
+                    else if (mTestGeometry.Type == Geometry.BOX)
                     {
                         if (mBoundingBox.Collide((Box)mTestGeometry, out mTestIntersect, out mTestDepth) != -1)
                         {
