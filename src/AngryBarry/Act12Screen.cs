@@ -90,7 +90,7 @@ namespace AngryBarry
             mLastButtons = mControllers[mNumber].GetLastState();
             mButtons = mControllers[mNumber].GetState();
 
-            if (mButtons[(int)ControlManager.Buttons.Start])
+            if (mButtons[(int)ControlManager.Buttons.A])
             {
                 mSettings["pause"] = 1;
             }
@@ -107,7 +107,7 @@ namespace AngryBarry
                 mButtons = mControllers[mSecondaryController].GetState();
 
 
-                if (mButtons[(int)ControlManager.Buttons.Start])
+                if (mButtons[(int)ControlManager.Buttons.A])
                 {
                     mSettings["pause"] = 1;
                 }

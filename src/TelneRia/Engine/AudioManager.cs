@@ -59,6 +59,9 @@ namespace TelneRia.Engine
             mInstanceGroupList = new List<InstanceGroup>(100);
 
             mSoundPlayRecords = new List<SoundPlayRecord>(500);
+
+            // The pools were just emptied, so a second Engine in the process builds them again.
+            mInstanceLibraryBuilt = false;
         }
 
         /// <summary>
