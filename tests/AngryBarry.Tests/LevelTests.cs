@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using TelneRia.Engine;
+using Xunit;
+
+namespace AngryBarry.Tests
+{
+    public class LevelTests : IDisposable
+    {
+        string mStorage = Path.Combine(Path.GetTempPath(), "angrybarry-level-" + Guid.NewGuid());
+
+        public LevelTests()
+        {
+            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", mStorage);
+            Guide.SimulateTrialMode = true;
+        }
+
+        public void Dispose()
+        {
+            Guide.SimulateTrialMode = true;
+            if (Directory.Exists(mStorage))
+            {
+                Directory.Delete(mStorage, true);
+            }
+        }
+
+        static PlayerPawn Barry
+        {
+            get { return GameLogic.Players[0]; }
+        }
+
+        static void Teleport(float mX)
+        {
+            Vector2 mPosition = new Vector2(mX, Barry.mBodyGeometry.Position.Y);
+            Barry.mBodyGeometry.Position = mPosition;
+            Barry.mBodyGeometry.LastPosition = mPosition;
+            // The camera follows at once, or it would hold Barry within its view.
+            Camera mCamera = (Camera)GameRun.Field(GameRun.Game, "mCamera");
+            mCamera.Update(new GameTime(), GameRun.Level.mBoundary);
+            mCamera.Snap();
+        }
+
+        static ControlManager Controller(int mIndex)
+        {
+            return ((ControlManager[])GameRun.Field(GameRun.Game, "mControlManagers"))[mIndex];
+        }
+
+        [Fact]
+        public void NewGameGoesThroughTheStoryIntoTheParkWithBarryOnControllerOne()
+        {
+            GameRun.Run(GameRun.ToPark);
+
+            Assert.Equal("level", GameRun.Screen);
+            Assert.IsType<ParkLevel>(GameRun.Level);
+            Assert.Single(GameLogic.Players);
+            Assert.IsType<BarryPawn>(Barry);
+            Assert.Same(Controller(0), Barry.Controller);
+            Assert.Equal(45, Barry.Health);
+            Assert.Equal(4000, GameRun.Settings["required_votes"]);
+        }
+
+        [Fact]
+        public void HardModeRaisesTheQuotasAndLowersHealth()
+        {
+            GameRun.Run(GameRun.ToMainMenu, "3 Down\n5", GameRun.ToPark.Substring(GameRun.ToMainMenu.Length));
+
+            Assert.Equal(1, GameRun.Settings["hard"]);
+            Assert.Equal(6000, GameRun.Settings["required_votes"]);
+            Assert.Equal(24000, GameRun.Settings["level_votes_4"]);
+            Assert.Equal(38, Barry.Health);
+        }
+
+        [Fact]
+        public void BarryWalksJumpsDucksPunchesAndKicks()
+        {
+            float mStartX = 0;
+            GameRun.Run(GameRun.ToPark,
+                (Action)(() => mStartX = Barry.mBodyGeometry.Position.X),
+                "60 Right",
+                (Action)(() => Assert.True(Barry.mBodyGeometry.Position.X > mStartX + 200)),
+                "10 Space",
+                (Action)(() => Assert.False(Barry.OnFloor)),
+                "80\n10 Down",
+                (Action)(() => Assert.Equal(9, Barry.CurrentAnimationID)),
+                "3 Down A",
+                (Action)(() => Assert.Equal(18, Barry.CurrentAnimationID)),
+                "60\n2 A",
+                (Action)(() => { Assert.Equal("attack", Barry.State); Assert.Equal(2, Barry.CurrentAnimationID); }),
+                "60\n2 D",
+                (Action)(() => { Assert.Equal("attack", Barry.State); Assert.Equal(13, Barry.CurrentAnimationID); }));
+        }
+
+        [Fact]
+        public void HeldKickChargesTheMegaPunchAndPunchInTheAirDropKicks()
+        {
+            bool mCharged = false;
+            bool mMegaPunch = false;
+            object[] mWatch = new object[240];
+            for (int i = 0; i < mWatch.Length; i += 2)
+            {
+                mWatch[i] = "1 D";
+                mWatch[i + 1] = (Action)(() =>
+                {
+                    mCharged |= Barry.State == "charging";
+                    mMegaPunch |= Barry.CurrentAnimationID == 19;
+                });
+            }
+            GameRun.Run(GameRun.ToPark, mWatch, "60", "10 Space\n3\n2 A",
+                (Action)(() => { Assert.Equal("dropkick", Barry.State); Assert.Equal(20, Barry.CurrentAnimationID); }));
+
+            Assert.True(mCharged);
+            Assert.True(mMegaPunch);
+        }
+
+        [Fact]
+        public void PunchThenKickIsACombo()
+        {
+            bool mCombo = false;
+            object[] mWatch = new object[60];
+            for (int i = 0; i < mWatch.Length; i += 2)
+            {
+                mWatch[i] = "1";
+                mWatch[i + 1] = (Action)(() => mCombo |= Barry.CurrentAnimationID == 15);
+            }
+            GameRun.Run(GameRun.ToPark, "2 A\n3\n2 D", mWatch);
+
+            Assert.True(mCombo);
+        }
+
+        [Fact]
+        public void EnemiesSpawnFightAndDieForVotes()
+        {
+            object[] mFight = new object[240];
+            for (int i = 0; i < mFight.Length; i += 4)
+            {
+                mFight[i] = "2 A";
+                mFight[i + 1] = "3";
+                mFight[i + 2] = "2 D";
+                mFight[i + 3] = "25";
+            }
+            int mCatLadies = 0;
+            GameRun.Run(GameRun.ToPark,
+                // Past the tutorial, into the first cat lady zone.
+                (Action)(() => { GameRun.Trigger("dummy_dead"); Teleport(6800); }),
+                "300",
+                (Action)(() => mCatLadies = GameRun.Level.CountPawnsOfType("CatLadyPawn")),
+                mFight);
+
+            Assert.True(mCatLadies > 0);
+            Assert.True(Barry.Health < 45);
+            Assert.True(Barry.TotalScore > 0);
+        }
+
+        [Fact]
+        public void StartPausesAndTheMenuResumesOrQuits()
+        {
+            GameRun.Run(GameRun.ToPark, "3 F1\n80",
+                (Action)(() => Assert.Equal("PauseScreen", GameRun.Screen)),
+                "3 Space\n80",
+                (Action)(() => Assert.Equal("level", GameRun.Screen)),
+                "3 F1\n80\n3 Down\n5\n3 Space\n100");
+
+            Assert.Equal("MainMenuScreen", GameRun.Screen);
+        }
+
+        [Fact]
+        public void EnoughVotesAtTheBossLeadThroughTheActScreensToTheTrain()
+        {
+            GameRun.Run(GameRun.ToPark,
+                (Action)(() => GameRun.Trigger("act_1-2")),
+                "100",
+                (Action)(() => Assert.Equal("Act12Screen", GameRun.Screen)),
+                "3 Space\n100",
+                (Action)(() => { Barry.SetScore(4000); GameRun.Trigger("hillary_dead"); }),
+                "100",
+                (Action)(() => Assert.Equal("Act21Screen", GameRun.Screen)),
+                "3 Space\n300");
+
+            Assert.IsType<TrainLevel>(GameRun.Level);
+            Assert.Equal(8000, GameRun.Settings["required_votes"]);
+        }
+
+        [Fact]
+        public void TooFewVotesAtTheBossIsGameOver()
+        {
+            GameRun.Run(GameRun.ToPark, (Action)(() => { Barry.SetScore(3999); GameRun.Trigger("hillary_dead"); }), "100");
+
+            Assert.Equal("GameOverScreen", GameRun.Screen);
+            Assert.Equal(-1, GameRun.Settings["enough_votes_scored"]);
+        }
+
+        [Fact]
+        public void TheLastBossLeadsToTheEnding()
+        {
+            // Alaska's boss raises show_menus 8 with the votes of all four levels scored.
+            GameRun.Run(GameRun.ToPark, (Action)(() => { Barry.SetScore(16000); GameRun.Settings["show_menus"] = 8; }), "100",
+                (Action)(() => Assert.Equal("Act5Screen", GameRun.Screen)),
+                "3 Space\n300",
+                (Action)(() => { Assert.IsType<WashingtonLevel>(GameRun.Level); GameRun.Trigger("bush_2_dead"); }),
+                "100",
+                (Action)(() => Assert.Equal("ActEnd1Screen", GameRun.Screen)),
+                "3 Space\n100");
+
+            Assert.Equal("ActEndScreen", GameRun.Screen);
+        }
+
+        [Fact]
+        public void StartOnControllerTwoAddsTheSecondPlayer()
+        {
+            GameRun.Run(GameRun.ToPark, "3 F5\n30");
+
+            Assert.Equal(2, GameLogic.Players.Count);
+            Assert.IsType<BarryPawn>(GameLogic.Players[1]);
+            Assert.Same(Controller(1), GameLogic.Players[1].Controller);
+            Assert.Equal(1, GameRun.Settings["two_player"]);
+            Assert.Equal(1, GameRun.Settings["second_controller"]);
+        }
+
+        [Fact]
+        public void TheGraffitiToolMovesTheNearestPieceAndPrintsTheLayout()
+        {
+            string mPrinted = GameRun.Run(GameRun.ToPark, "3 R\n3\n10 NumPad6\n3 Enter\n3");
+
+            // The piece at 1220.203 moved 0.6 a frame for ten frames.
+            Assert.Contains("AddGraffiti(0, new Vector2(1226.2", mPrinted);
+            Assert.Contains("AddGraffiti(2, new Vector2(2474.793f, 462.601f), -0.02181662f, 0.6999999f, 1.05f);", mPrinted);
+        }
+    }
+}
