@@ -112,7 +112,7 @@ namespace AngryBarry
             mAddForce = new Vector2();
 
             // Plays the clang once on landing, at quarter volume.
-            if (mOnFloor && !mLastOnFloor)
+            if (mOnFloor && !mWasOnFloor)
             {
                 PlaySound(mSoundIDClang2, 0.25f, mResources);
             }

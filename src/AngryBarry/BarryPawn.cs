@@ -115,7 +115,7 @@ namespace AngryBarry
 			{
 				mStrikeConnected = false;
 				// Ground attacks are still allowed on the first frame after leaving the floor.
-				if ((mOnFloor) || (mLastOnFloor))
+				if ((mOnFloor) || (mWasOnFloor))
 				{
 					if (!mDucking)
 					{

@@ -115,7 +115,7 @@ namespace AngryBarry
 
             // The landing clang and dust fire only on the first frame of floor contact, not on
             // every frame spent resting.
-            if (mOnFloor && !mLastOnFloor)
+            if (mOnFloor && !mWasOnFloor)
             {
                 PlaySound(mSoundIDClang1, mResources);
 

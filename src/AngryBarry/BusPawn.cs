@@ -149,7 +149,7 @@ namespace AngryBarry
                 mTriggers[0].Enabled = false;
 
             // Crash sound plays only on the tick the bus lands, not while it stays on the floor.
-            if (mOnFloor && !mLastOnFloor)
+            if (mOnFloor && !mWasOnFloor)
                 AudioManager.PlaySound("bus_crash",1,0);
 
             mDampMultiplier = new Vector2(1.0f, 1.0f);

@@ -139,7 +139,7 @@ namespace AngryBarry
 
 
             // On landing, the moo plays and two mirrored puffs spawn at either side of the body.
-            if ((mOnFloor == true) && (mLastOnFloor == false))
+            if ((mOnFloor == true) && (mWasOnFloor == false))
             {
                 PlaySound(mSoundID, mResources);
 

@@ -103,7 +103,7 @@ namespace AngryBarry
         protected Color mColor = Color.White;
         protected int mFlashTimer = -1; // hit flash
 
-        protected bool mLastOnFloor;
+        protected bool mWasOnFloor;
         protected bool mLastLastOnFloor;
 
         protected bool mHealthBar;
@@ -616,10 +616,10 @@ namespace AngryBarry
 
             mGroundAngle = Vector2.Dot(mAverageCollisionNormal, mGroundDirection);
 
-            // This keeps two frames of floor history. mLastOnFloor holds the previous frame's value
+            // This keeps two frames of floor history. mWasOnFloor holds the previous frame's value
             // and mLastLastOnFloor the one before it.
-            mLastLastOnFloor = mLastOnFloor;
-            mLastOnFloor = mOnFloor;
+            mLastLastOnFloor = mWasOnFloor;
+            mWasOnFloor = mOnFloor;
             // A dot product above 0.49 means the contact normal is within about 60 degrees of
             // gravity, so a steeper surface does not count as floor.
             mOnFloor = (mGroundAngle > 0.49f);

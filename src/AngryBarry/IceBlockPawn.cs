@@ -126,7 +126,7 @@ namespace AngryBarry
 
             // Landing is the frame where the block is on the floor but was not on the previous
             // frame, so the sound and dust fire once per landing, not every frame on the ground.
-            if (mOnFloor && !mLastOnFloor)
+            if (mOnFloor && !mWasOnFloor)
             {
                 PlaySound(mSoundID, 0.25f, mResources);
 

@@ -179,7 +179,7 @@ namespace AngryBarry
                     }
                 }
             }
-                if (mOnFloor && !mLastOnFloor)
+                if (mOnFloor && !mWasOnFloor)
             {
                 GameLogic.Shake(20, 0.97f);
                 AudioManager.PlaySound("splatter2", 1f, 0f);

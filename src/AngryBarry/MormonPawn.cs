@@ -758,7 +758,7 @@ namespace AngryBarry
 
         public override void Draw(SpriteBatch mSpriteBatch, bool mToTarget, float mZoomModify, float mAngleModify, Camera mCamera, ResourceLibrary mResources)
         {
-            if ((mOnFloor == false) && (mLastOnFloor == false) && (mLastLastOnFloor == false))
+            if ((mOnFloor == false) && (mWasOnFloor == false) && (mLastLastOnFloor == false))
             {
                 mHealthBarAdjust = new Vector2(0, -60);
             }

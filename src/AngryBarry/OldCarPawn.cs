@@ -96,7 +96,7 @@ namespace AngryBarry
             // Any pending added force is applied once and then cleared.
             mAddForce = new Vector2();
             
-            if (mOnFloor == true && mLastOnFloor == false)
+            if (mOnFloor == true && mWasOnFloor == false)
             {
                 PlaySound(mSoundIDClang2, 0.25f, mResources);
 

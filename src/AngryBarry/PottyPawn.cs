@@ -128,7 +128,7 @@ namespace AngryBarry {
 
             // This runs on the frame the potty lands, so the clang and the dust come once per
             // landing.
-            if (mOnFloor && !mLastOnFloor) {
+            if (mOnFloor && !mWasOnFloor) {
                 base.PlaySound(mSoundIDClang2, 0.25f, mResources);
 
                 Vector2 lPos = mBodyGeometry.Position;

@@ -123,7 +123,7 @@ namespace AngryBarry
 
             // Landing plays a clang and spawns two mirrored dust puffs, one at each edge of the
             // box.
-            if(mOnFloor && !mLastOnFloor)
+            if(mOnFloor && !mWasOnFloor)
             {
                 PlaySound(mSoundIDClang1, mResources);
              

@@ -95,7 +95,7 @@ namespace AngryBarry
             // The added force is consumed every frame whatever its size.
             mAddForce = new Vector2();
 
-            if (mOnFloor == true && mLastOnFloor == false)
+            if (mOnFloor == true && mWasOnFloor == false)
             {
                 PlaySound(mSoundIDClang1, mResources);
 

@@ -133,7 +133,7 @@ namespace AngryBarry
 
             // This plays once, on the update where the truck lands, and not on every update it
             // spends on the floor.
-            if (mOnFloor == true && mLastOnFloor == false)
+            if (mOnFloor == true && mWasOnFloor == false)
             {
                 AudioManager.PlaySound("bus_crash", 1.0f, 0.0f);
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
 using TelneRia.Engine;
 using Xunit;
 
@@ -15,6 +16,29 @@ namespace AngryBarry.Tests
     /// A script item is a stand-in input line ("N KEY ...", "N", "screen") or an Action, which runs
     /// between the lines that surround it so a test can look at the game mid-run.
     /// </summary>
+    /// <summary>
+    /// Each test keeps its scores in a folder of its own and leaves the game in trial mode.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected string mStorage = Path.Combine(Path.GetTempPath(), "angrybarry-" + Guid.NewGuid());
+
+        protected GameTest()
+        {
+            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", mStorage);
+            Guide.SimulateTrialMode = true;
+        }
+
+        public void Dispose()
+        {
+            Guide.SimulateTrialMode = true;
+            if (Directory.Exists(mStorage))
+            {
+                Directory.Delete(mStorage, true);
+            }
+        }
+    }
+
     static class GameRun
     {
         // Logo and loading, the disclaimer and the intro (skipped with A) up to the start screen.
@@ -71,6 +95,11 @@ namespace AngryBarry.Tests
             }
         }
 
+        public static Camera Camera
+        {
+            get { return (Camera)Field(Game, "mCamera"); }
+        }
+
         public static AngryBarryLevel Level
         {
             get { return (AngryBarryLevel)((World)Field(Game, "mWorld")).GetLevel(); }
@@ -81,7 +110,7 @@ namespace AngryBarry.Tests
         /// </summary>
         public static void Trigger(string mName)
         {
-            Level.Trigger(mName, Settings, (Camera)Field(Game, "mCamera"), Resources);
+            Level.Trigger(mName, Settings, Camera, Resources);
         }
 
         public static object Field(object mOwner, string mName)

@@ -7,25 +7,8 @@ using Xunit;
 
 namespace AngryBarry.Tests
 {
-    public class LevelTests : IDisposable
+    public class LevelTests : GameTest
     {
-        string mStorage = Path.Combine(Path.GetTempPath(), "angrybarry-level-" + Guid.NewGuid());
-
-        public LevelTests()
-        {
-            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", mStorage);
-            Guide.SimulateTrialMode = true;
-        }
-
-        public void Dispose()
-        {
-            Guide.SimulateTrialMode = true;
-            if (Directory.Exists(mStorage))
-            {
-                Directory.Delete(mStorage, true);
-            }
-        }
-
         static PlayerPawn Barry
         {
             get { return GameLogic.Players[0]; }
@@ -37,9 +20,8 @@ namespace AngryBarry.Tests
             Barry.mBodyGeometry.Position = mPosition;
             Barry.mBodyGeometry.LastPosition = mPosition;
             // The camera follows at once, or it would hold Barry within its view.
-            Camera mCamera = (Camera)GameRun.Field(GameRun.Game, "mCamera");
-            mCamera.Update(new GameTime(), GameRun.Level.mBoundary);
-            mCamera.Snap();
+            GameRun.Camera.Update(new GameTime(), GameRun.Level.mBoundary);
+            GameRun.Camera.Snap();
         }
 
         static ControlManager Controller(int mIndex)

@@ -10,25 +10,8 @@ using Xunit;
 
 namespace AngryBarry.Tests
 {
-    public class MenuTests : IDisposable
+    public class MenuTests : GameTest
     {
-        string mStorage = Path.Combine(Path.GetTempPath(), "angrybarry-menu-" + Guid.NewGuid());
-
-        public MenuTests()
-        {
-            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", mStorage);
-            Guide.SimulateTrialMode = true;
-        }
-
-        public void Dispose()
-        {
-            Guide.SimulateTrialMode = true;
-            if (Directory.Exists(mStorage))
-            {
-                Directory.Delete(mStorage, true);
-            }
-        }
-
         /// <summary>
         /// The draws printed by the last "screen" line.
         /// </summary>

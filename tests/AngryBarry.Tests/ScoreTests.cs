@@ -6,24 +6,13 @@ using Xunit;
 
 namespace AngryBarry.Tests
 {
-    public class ScoreTests : IDisposable
+    public class ScoreTests : GameTest
     {
-        string mStorage = Path.Combine(Path.GetTempPath(), "angrybarry-score-" + Guid.NewGuid());
         string mScoresFile;
 
         public ScoreTests()
         {
-            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", mStorage);
             mScoresFile = Path.Combine(mStorage, "AngryBarryScores4", "barryscores.xml");
-        }
-
-        public void Dispose()
-        {
-            Guide.SimulateTrialMode = true;
-            if (Directory.Exists(mStorage))
-            {
-                Directory.Delete(mStorage, true);
-            }
         }
 
         [Fact]
