@@ -32,9 +32,12 @@ namespace AngryBarry.Tests
         [Fact]
         public void NewGameGoesThroughTheStoryIntoTheParkWithBarryOnControllerOne()
         {
-            GameRun.Run(GameRun.ToPark);
+            string mPrinted = GameRun.Run(GameRun.ToPark, "screen");
 
             Assert.Equal("level", GameRun.Screen);
+            // The HUD: Barry's portrait and the votes still needed.
+            Assert.Contains("texture=UI/profile_player_0", mPrinted);
+            Assert.Contains("texture=UI/Digits/0", mPrinted);
             Assert.IsType<ParkLevel>(GameRun.Level);
             Assert.Single(GameLogic.Players);
             Assert.IsType<BarryPawn>(Barry);
@@ -191,13 +194,16 @@ namespace AngryBarry.Tests
         [Fact]
         public void StartOnControllerTwoAddsTheSecondPlayer()
         {
-            GameRun.Run(GameRun.ToPark, "3 F5\n30");
+            GameRun.Run(GameRun.ToPark, "3 F5\n60\n10 F");
 
             Assert.Equal(2, GameLogic.Players.Count);
             Assert.IsType<BarryPawn>(GameLogic.Players[1]);
             Assert.Same(Controller(1), GameLogic.Players[1].Controller);
             Assert.Equal(1, GameRun.Settings["two_player"]);
             Assert.Equal(1, GameRun.Settings["second_controller"]);
+            // F is A on the second keyboard layout: only the second player jumps.
+            Assert.False(GameLogic.Players[1].OnFloor);
+            Assert.True(Barry.OnFloor);
         }
 
         [Fact]
