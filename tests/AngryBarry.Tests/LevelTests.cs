@@ -139,6 +139,32 @@ namespace AngryBarry.Tests
         }
 
         [Fact]
+        public void BGrabsACatLadyAndThrowsHer()
+        {
+            bool mHeld = false;
+            bool mThrown = false;
+            object[] mTries = new object[40];
+            for (int i = 0; i < mTries.Length; i += 2)
+            {
+                mTries[i] = "2 S\n40";
+                mTries[i + 1] = (Action)(() =>
+                {
+                    mThrown |= mHeld && Barry.State != "holding";
+                    mHeld |= Barry.State == "holding";
+                });
+            }
+            GameRun.Run(GameRun.ToPark, (Action)(() =>
+            {
+                CatLadyPawn mCatLady = new CatLadyPawn(new Vector2(900, 400), GameRun.Resources);
+                mCatLady.AddTarget(Barry);
+                GameRun.Level.AddPawn(mCatLady);
+            }), "20", mTries);
+
+            Assert.True(mHeld);
+            Assert.True(mThrown);
+        }
+
+        [Fact]
         public void StartPausesAndTheMenuResumesOrQuits()
         {
             GameRun.Run(GameRun.ToPark, "3 F1\n80",
