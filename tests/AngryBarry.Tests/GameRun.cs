@@ -12,11 +12,6 @@ using Xunit;
 namespace AngryBarry.Tests
 {
     /// <summary>
-    /// Starts the real engine as Program.Main does and feeds it a script through standard input.
-    /// A script item is a stand-in input line ("N KEY ...", "N", "screen") or an Action, which runs
-    /// between the lines that surround it so a test can look at the game mid-run.
-    /// </summary>
-    /// <summary>
     /// Each test keeps its scores in a folder of its own and leaves the game in trial mode.
     /// </summary>
     public abstract class GameTest : IDisposable
@@ -39,14 +34,21 @@ namespace AngryBarry.Tests
         }
     }
 
+    /// <summary>
+    /// Starts the real engine as Program.Main does and feeds it a script through standard input.
+    /// A script item is a stand-in input line ("N KEY ...", "N", "screen") or an Action, which runs
+    /// between the lines that surround it so a test can look at the game mid-run.
+    /// </summary>
     static class GameRun
     {
         // Logo and loading, the disclaimer and the intro (skipped with A) up to the start screen.
         public const string ToStartScreen = "480\n3 Space\n100\n3 Space\n100";
         // Start on controller 1 signs in and opens the main menu.
         public const string ToMainMenu = ToStartScreen + "\n5 F1\n100";
-        // New game, both story screens and act 1-1 (which loads the level's content) into the Park.
-        public const string ToPark = ToMainMenu + "\n3 Space\n100\n3 Space\n100\n3 Space\n100\n3 Space\n200";
+        // The chosen game, both story screens and act 1-1 (which loads the level's content) into
+        // the Park.
+        public const string MenuToPark = "3 Space\n100\n3 Space\n100\n3 Space\n100\n3 Space\n200";
+        public const string ToPark = ToMainMenu + "\n" + MenuToPark;
 
         public static Engine Game;
 

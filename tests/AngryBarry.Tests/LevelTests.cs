@@ -49,7 +49,7 @@ namespace AngryBarry.Tests
         [Fact]
         public void HardModeRaisesTheQuotasAndLowersHealth()
         {
-            GameRun.Run(GameRun.ToMainMenu, "3 Down\n5", GameRun.ToPark.Substring(GameRun.ToMainMenu.Length));
+            GameRun.Run(GameRun.ToMainMenu, "3 Down\n5", GameRun.MenuToPark);
 
             Assert.Equal(1, GameRun.Settings["hard"]);
             Assert.Equal(6000, GameRun.Settings["required_votes"]);
