@@ -304,8 +304,7 @@ namespace AngryBarry
 				{
 					SetAnimation(7);
 				}
-				// The left button counts only on its press edge, while a held right button
-				// triggers every frame.
+				// X counts only on its press edge, while a held Y triggers every frame.
 				if (((mButtonsState[(int)ControlManager.Buttons.X] == true) &&
 					(mLastButtonsState[(int)ControlManager.Buttons.X] == false)) ||
 					(mButtonsState[(int)ControlManager.Buttons.Y] == true))

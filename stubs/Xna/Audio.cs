@@ -27,7 +27,7 @@ namespace Microsoft.Xna.Framework.Audio
 
         public SoundEffectInstance Play(float volume, float pitch, float pan, bool loop)
         {
-            return new SoundEffectInstance(volume, pitch, pan);
+            return new SoundEffectInstance(volume, pitch);
         }
     }
 
@@ -36,13 +36,11 @@ namespace Microsoft.Xna.Framework.Audio
         SoundState mState = SoundState.Playing;
         float mVolume;
         float mPitch;
-        float mPan;
 
-        internal SoundEffectInstance(float volume, float pitch, float pan)
+        internal SoundEffectInstance(float volume, float pitch)
         {
             mVolume = volume;
             mPitch = pitch;
-            mPan = pan;
         }
 
         public SoundState State
@@ -60,12 +58,6 @@ namespace Microsoft.Xna.Framework.Audio
         {
             get { return mPitch; }
             set { mPitch = value; }
-        }
-
-        public float Pan
-        {
-            get { return mPan; }
-            set { mPan = value; }
         }
 
         /// <summary>

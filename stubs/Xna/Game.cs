@@ -18,27 +18,20 @@ namespace Microsoft.Xna.Framework
 
     public class GameTime
     {
-        TimeSpan mTotalGameTime;
         TimeSpan mElapsedGameTime;
 
         public GameTime()
         {
         }
 
-        internal GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        internal GameTime(TimeSpan elapsedGameTime)
         {
-            mTotalGameTime = totalGameTime;
             mElapsedGameTime = elapsedGameTime;
         }
 
         public TimeSpan ElapsedGameTime
         {
             get { return mElapsedGameTime; }
-        }
-
-        public TimeSpan TotalGameTime
-        {
-            get { return mTotalGameTime; }
         }
     }
 
@@ -59,26 +52,7 @@ namespace Microsoft.Xna.Framework
 
     public class GameComponent
     {
-        Game mGame;
-        bool mEnabled = true;
-
         public GameComponent(Game game)
-        {
-            mGame = game;
-        }
-
-        public Game Game
-        {
-            get { return mGame; }
-        }
-
-        public bool Enabled
-        {
-            get { return mEnabled; }
-            set { mEnabled = value; }
-        }
-
-        public virtual void Initialize()
         {
         }
 
@@ -180,7 +154,6 @@ namespace Microsoft.Xna.Framework
         GameComponentCollection mComponents = new GameComponentCollection();
         GameServiceContainer mServices = new GameServiceContainer();
         ContentManager mContent;
-        TimeSpan mTotalGameTime;
         volatile bool mExiting;
 
         public Game()
@@ -262,8 +235,7 @@ namespace Microsoft.Xna.Framework
 
             for (int i = 0; i < mFrames && !mExiting; i++)
             {
-                mTotalGameTime += mFrameTime;
-                GameTime mGameTime = new GameTime(mTotalGameTime, mFrameTime);
+                GameTime mGameTime = new GameTime(mFrameTime);
                 Update(mGameTime);
                 Draw(mGameTime);
                 GraphicsDevice.Present();
@@ -283,14 +255,10 @@ namespace Microsoft.Xna.Framework
         }
 
         /// <summary>
-        /// Initializes every component, then loads content.
+        /// Loads content.
         /// </summary>
         protected virtual void Initialize()
         {
-            for (int i = 0; i < mComponents.Count; i++)
-            {
-                mComponents[i].Initialize();
-            }
             LoadContent();
         }
 
@@ -303,16 +271,13 @@ namespace Microsoft.Xna.Framework
         }
 
         /// <summary>
-        /// Updates the enabled components.
+        /// Updates the components.
         /// </summary>
         protected virtual void Update(GameTime gameTime)
         {
             for (int i = 0; i < mComponents.Count; i++)
             {
-                if (mComponents[i].Enabled)
-                {
-                    mComponents[i].Update(gameTime);
-                }
+                mComponents[i].Update(gameTime);
             }
         }
 

@@ -1,5 +1,6 @@
-// Stand-in for the XNA Framework 3.1, not the library: local sign-in and a marketplace that sells
-// nothing. The Guide never shows, and the game is in trial mode unless a test says otherwise.
+// Stand-in for the XNA Framework 3.1, not the library: sign-in of LIVE profiles kept in memory and a
+// marketplace that sells nothing. The Guide never shows, and the game is in trial mode unless a test
+// says otherwise.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -40,15 +41,22 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Buys nothing.
+        /// Says whom it opened for and buys nothing: trial mode stays on.
         /// </summary>
         public static void ShowMarketplace(PlayerIndex player)
         {
+            string mName = "PlayerIndex " + player;
+            SignedInGamer mGamer = Gamer.SignedInGamers.Find(player);
+            if (mGamer != null)
+            {
+                mName = mGamer.Gamertag;
+            }
+            Console.WriteLine("marketplace: opened for " + mName + "; nothing bought");
         }
 
         /// <summary>
-        /// Signs in a local profile, not on LIVE, on the first PlayerIndex without one; with all
-        /// four signed in it does nothing.
+        /// Signs in a profile on LIVE on the first PlayerIndex without one; with all four signed
+        /// in it does nothing.
         /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
@@ -134,7 +142,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             for (PlayerIndex mPlayer = PlayerIndex.One; mPlayer <= PlayerIndex.Four; mPlayer++)
             {
-                if (!mSignedInGamers.Contains(mPlayer))
+                if (mSignedInGamers.Find(mPlayer) == null)
                 {
                     mSignedInGamers.Add(new SignedInGamer(mPlayer));
                     return;
@@ -144,7 +152,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     }
 
     /// <summary>
-    /// A local profile named Player1 to Player4 after its PlayerIndex.
+    /// A profile on LIVE named Player1 to Player4 after its PlayerIndex.
     /// </summary>
     public class SignedInGamer : Gamer
     {
@@ -165,7 +173,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public bool IsSignedInToLive
         {
-            get { return false; }
+            get { return true; }
         }
 
         public GamerPrivileges Privileges
@@ -197,16 +205,19 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return mGamers[index]; }
         }
 
-        internal bool Contains(PlayerIndex playerIndex)
+        /// <summary>
+        /// The gamer signed in on that PlayerIndex, or null.
+        /// </summary>
+        internal SignedInGamer Find(PlayerIndex playerIndex)
         {
             for (int i = 0; i < mGamers.Count; i++)
             {
                 if (mGamers[i].PlayerIndex == playerIndex)
                 {
-                    return true;
+                    return mGamers[i];
                 }
             }
-            return false;
+            return null;
         }
 
         internal void Add(SignedInGamer gamer)

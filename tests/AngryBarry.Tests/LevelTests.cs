@@ -176,21 +176,40 @@ namespace AngryBarry.Tests
             Assert.Equal("MainMenuScreen", GameRun.Screen);
         }
 
+        /// <summary>
+        /// Checks the level and its quota, meets the quota and raises the level's boss trigger,
+        /// then presses A on the act screen that follows.
+        /// </summary>
+        static object[] BeatTheBoss(Type mLevel, int mVotes, string mBoss, string mActScreen)
+        {
+            return new object[]
+            {
+                (Action)(() =>
+                {
+                    Assert.Equal("level", GameRun.Screen);
+                    Assert.IsType(mLevel, GameRun.Level);
+                    Assert.Equal(mVotes, GameRun.Settings["required_votes"]);
+                    Barry.SetScore(mVotes);
+                    GameRun.Trigger(mBoss);
+                }),
+                "100",
+                (Action)(() => Assert.Equal(mActScreen, GameRun.Screen)),
+                "3 Space\n300"
+            };
+        }
+
         [Fact]
-        public void EnoughVotesAtTheBossLeadThroughTheActScreensToTheTrain()
+        public void EachBossWithItsQuotaMetLeadsToTheNextLevelAndTheLastToTheEnding()
         {
             GameRun.Run(GameRun.ToPark,
-                (Action)(() => GameRun.Trigger("act_1-2")),
-                "100",
-                (Action)(() => Assert.Equal("Act12Screen", GameRun.Screen)),
-                "3 Space\n100",
-                (Action)(() => { Barry.SetScore(4000); GameRun.Trigger("hillary_dead"); }),
-                "100",
-                (Action)(() => Assert.Equal("Act21Screen", GameRun.Screen)),
-                "3 Space\n300");
+                BeatTheBoss(typeof(ParkLevel), 4000, "act_1-2", "Act12Screen"),
+                BeatTheBoss(typeof(ParkLevel), 4000, "hillary_dead", "Act21Screen"),
+                BeatTheBoss(typeof(TrainLevel), 8000, "roboron_dead", "Act31Screen"),
+                BeatTheBoss(typeof(UtahLevel), 12000, "romney_dead", "Act41Screen"),
+                BeatTheBoss(typeof(AlaskaLevel), 16000, "mccain_dead", "Act5Screen"),
+                BeatTheBoss(typeof(WashingtonLevel), 0, "bush_2_dead", "ActEnd1Screen"));
 
-            Assert.IsType<TrainLevel>(GameRun.Level);
-            Assert.Equal(8000, GameRun.Settings["required_votes"]);
+            Assert.Equal("ActEndScreen", GameRun.Screen);
         }
 
         [Fact]
@@ -200,21 +219,6 @@ namespace AngryBarry.Tests
 
             Assert.Equal("GameOverScreen", GameRun.Screen);
             Assert.Equal(-1, GameRun.Settings["enough_votes_scored"]);
-        }
-
-        [Fact]
-        public void TheLastBossLeadsToTheEnding()
-        {
-            // Alaska's boss raises show_menus 8 with the votes of all four levels scored.
-            GameRun.Run(GameRun.ToPark, (Action)(() => { Barry.SetScore(16000); GameRun.Settings["show_menus"] = 8; }), "100",
-                (Action)(() => Assert.Equal("Act5Screen", GameRun.Screen)),
-                "3 Space\n300",
-                (Action)(() => { Assert.IsType<WashingtonLevel>(GameRun.Level); GameRun.Trigger("bush_2_dead"); }),
-                "100",
-                (Action)(() => Assert.Equal("ActEnd1Screen", GameRun.Screen)),
-                "3 Space\n100");
-
-            Assert.Equal("ActEndScreen", GameRun.Screen);
         }
 
         [Fact]

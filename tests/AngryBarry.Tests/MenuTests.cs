@@ -84,12 +84,12 @@ namespace AngryBarry.Tests
         }
 
         [Fact]
-        public void BuyAsksNoMarketplaceForALocalProfileAndTheGameStaysInTrial()
+        public void BuyOpensTheMarketplaceAndTheGameStaysInTrial()
         {
             string mPrinted = GameRun.Run(GameRun.ToMainMenu, "3 Down\n5\n3 Down\n5\n3 Down\n5\n3 Space\n100", "screen");
 
+            Assert.Contains("marketplace: opened for Player1; nothing bought", mPrinted);
             Assert.True(Guide.IsTrialMode);
-            Assert.False(MenuScreen.gamer.IsSignedInToLive);
             Assert.Equal("MainMenuScreen", GameRun.Screen);
             Assert.Contains("texture=Menus/text_buy", LastScreen(mPrinted));
         }

@@ -6,8 +6,8 @@ using TelneRia.Engine;
 
 namespace TelneRia.Engine.LevelGeometry {
     /// <summary>
-    /// What Collide returns: -1 never collides, 0 only touches (a corner or grazing contact), 1
-    /// overlaps.
+    /// What Collide returns: 1 for an overlap, 0 for an overlap shallower than the 0.0005 contact
+    /// tolerance, and -1 when the shapes are apart or exactly touch.
     /// </summary>
     enum CollisionResult { NO_COLLISION = -1, CORNER_COLLISION = 0, COLLISON = 1 }
 
