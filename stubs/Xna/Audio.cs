@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 3.1, not the library: silent sounds whose instances keep their
-// state, volume, pitch and pan. Nothing ends on its own, looped or not.
+// state, volume and pitch. Nothing ends on its own, looped or not.
 namespace Microsoft.Xna.Framework.Audio
 {
     public enum SoundState
