@@ -78,6 +78,20 @@ namespace AngryBarry.Tests
             return mPrinted.ToString();
         }
 
+        /// <summary>
+        /// The line the given number of times, with the check run after each.
+        /// </summary>
+        public static object[] Repeat(int mTimes, string mLine, Action mCheck)
+        {
+            object[] mItems = new object[mTimes * 2];
+            for (int i = 0; i < mItems.Length; i += 2)
+            {
+                mItems[i] = mLine;
+                mItems[i + 1] = mCheck;
+            }
+            return mItems;
+        }
+
         public static Dictionary<string, int> Settings
         {
             get { return (Dictionary<string, int>)Field(Game, "mSettings"); }

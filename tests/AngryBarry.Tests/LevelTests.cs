@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using TelneRia.Engine;
 using Xunit;
 
@@ -82,17 +80,13 @@ namespace AngryBarry.Tests
         {
             bool mCharged = false;
             bool mMegaPunch = false;
-            object[] mWatch = new object[240];
-            for (int i = 0; i < mWatch.Length; i += 2)
-            {
-                mWatch[i] = "1 D";
-                mWatch[i + 1] = (Action)(() =>
+            GameRun.Run(GameRun.ToPark,
+                GameRun.Repeat(120, "1 D", () =>
                 {
                     mCharged |= Barry.State == "charging";
                     mMegaPunch |= Barry.CurrentAnimationID == 19;
-                });
-            }
-            GameRun.Run(GameRun.ToPark, mWatch, "60", "10 Space\n3\n2 A",
+                }),
+                "60", "10 Space\n3\n2 A",
                 (Action)(() => { Assert.Equal("dropkick", Barry.State); Assert.Equal(20, Barry.CurrentAnimationID); }));
 
             Assert.True(mCharged);
@@ -103,13 +97,7 @@ namespace AngryBarry.Tests
         public void PunchThenKickIsACombo()
         {
             bool mCombo = false;
-            object[] mWatch = new object[60];
-            for (int i = 0; i < mWatch.Length; i += 2)
-            {
-                mWatch[i] = "1";
-                mWatch[i + 1] = (Action)(() => mCombo |= Barry.CurrentAnimationID == 15);
-            }
-            GameRun.Run(GameRun.ToPark, "2 A\n3\n2 D", mWatch);
+            GameRun.Run(GameRun.ToPark, "2 A\n3\n2 D", GameRun.Repeat(30, "1", () => mCombo |= Barry.CurrentAnimationID == 15));
 
             Assert.True(mCombo);
         }
@@ -143,22 +131,16 @@ namespace AngryBarry.Tests
         {
             bool mHeld = false;
             bool mThrown = false;
-            object[] mTries = new object[40];
-            for (int i = 0; i < mTries.Length; i += 2)
-            {
-                mTries[i] = "2 S\n40";
-                mTries[i + 1] = (Action)(() =>
-                {
-                    mThrown |= mHeld && Barry.State != "holding";
-                    mHeld |= Barry.State == "holding";
-                });
-            }
             GameRun.Run(GameRun.ToPark, (Action)(() =>
             {
                 CatLadyPawn mCatLady = new CatLadyPawn(new Vector2(900, 400), GameRun.Resources);
                 mCatLady.AddTarget(Barry);
                 GameRun.Level.AddPawn(mCatLady);
-            }), "20", mTries);
+            }), "20", GameRun.Repeat(20, "2 S\n40", () =>
+            {
+                mThrown |= mHeld && Barry.State != "holding";
+                mHeld |= Barry.State == "holding";
+            }));
 
             Assert.True(mHeld);
             Assert.True(mThrown);
