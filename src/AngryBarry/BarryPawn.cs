@@ -105,7 +105,7 @@ namespace AngryBarry
 			// This check only runs once the queue holds 50 or more records.
 			if (mComboStack.Count > 49)
 			{
-				if (mComboStack.Peek().Time - mComboTimer > 80)
+				if (mComboTimer - mComboStack.Peek().Time > 80)
 				{
 					mComboStack.Clear();
 				}
@@ -747,7 +747,7 @@ namespace AngryBarry
 				mComboStackArray = mComboStack.ToArray();
 				MoveRecord mCombo1 = mComboStackArray[sze - 2];
 				MoveRecord mCombo2 = mComboStackArray[sze - 1];
-				if ((mCombo1.Move == 0) && ((mCombo1.Time - mComboTimer) < 30))
+				if ((mCombo1.Move == 0) && ((mComboTimer - mCombo1.Time) < 30))
 				{
 					if ((mCombo2.Move == 1))
 					{
