@@ -197,9 +197,9 @@ namespace AngryBarry
                 this.mShoe = true;
                 GameLogic.Flash();
             }
-            // Below 20% health song 10 is forced. The dead branch only runs when that condition is
-            // false, so a dead boss below 20% keeps song 10.
-            if (num < 0.2f && AudioManager.CurrentSong != 10)
+            // Below 20% health song 10 is forced while alive. Once dead, the song is set to -1
+            // instead.
+            if (num < 0.2f && AudioManager.CurrentSong != 10 && this.State != "dead")
             {
                 AudioManager.SetSong(10);
             }
@@ -324,7 +324,7 @@ namespace AngryBarry
             {
                 // While the beam is fully on, roughly 1 frame in 8 spawns a blue spark 220 units
                 // in front, on the floor line of the lane the boss is currently in.
-                if (this.Shooting && this.mRandom.Next(0, 8) == 0)
+                if (this.Shooting)
                 {
                     float num4 = 0f;
                     float value3 = 0f;
@@ -347,10 +347,13 @@ namespace AngryBarry
                         value3 = -220f;
                     }
                     Vector2 position = new Vector2(this.mBodyGeometry.Position.X + value3, num4 + 35f);
-                    // Only the direction of this vector is used below. On frames without a spark
-                    // it stays zero, and normalizing zero gives no usable direction.
+                    // Only the direction of this vector is used below. It is set on every frame
+                    // the beam is fully on, whether or not a spark spawns.
                     vector2 = new Vector2(value3, num4 + 35f);
-                    mParticleManager.AddParticle(position, 2f, 100f, default(Vector2), default(Vector2), true, this.mExplosionBlueAnim, true, SpriteEffects.None, 0f, this.mBodyGeometry.PerspectiveScale, Color.White, this.LevelLayer);
+                    if (this.mRandom.Next(0, 8) == 0)
+                    {
+                        mParticleManager.AddParticle(position, 2f, 100f, default(Vector2), default(Vector2), true, this.mExplosionBlueAnim, true, SpriteEffects.None, 0f, this.mBodyGeometry.PerspectiveScale, Color.White, this.LevelLayer);
+                    }
                 }
                 if (this.mShootTimer > this.mAttackLength)
                 {
