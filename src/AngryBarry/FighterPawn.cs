@@ -471,8 +471,8 @@ namespace AngryBarry
             float moveTime = 0.06f; // The time to reach maximum speed in seconds.
             float dt = deltaTime * deltaTime;
 
-            // Force is only applied while the pawn is moving right of the target speed, and it
-            // pushes toward it. Negative velocity is leftward here.
+            // Force is only applied while the pawn moves left slower than the target speed, and it
+            // pushes toward it. Velocity points backwards, so positive velocity is leftward here.
             float velocityDifference = mBodyGeometry.Velocity.X - mTargetVelocity;
             if (velocityDifference <= 0)
             {
@@ -710,8 +710,9 @@ namespace AngryBarry
                     mBodyGeometry.PerspectiveScale = 1;
                 }
 
-                // The draw layer only follows the logical layer while the pawn is rising. It goes
-                // in front of or behind the other layer at the top of the jump, not at take-off.
+                // The draw layer only follows the logical layer while the pawn falls (velocity points
+                // backwards). It goes in front of or behind the other layer at the top of the jump,
+                // not at take-off.
                 if (!mHeld)
                 {
                     if (mLevelDrawLayer != mLevelLayer)
@@ -832,6 +833,10 @@ namespace AngryBarry
                 if (mTargets[h].Health < 0)
                 {
                     mTargets.RemoveAt(h);
+                    if (h < mHeldID)
+                    {
+                        mHeldID--;
+                    }
                 }
             }
 
@@ -1454,9 +1459,8 @@ namespace AngryBarry
 
             if (mHeld)
             {
-                // mHeldID indexes mTargets, and the removal loop in UpdateLogic can shift entries,
-                // so the holder may no longer sit at this index once an earlier target has been
-                // removed.
+                // mHeldID indexes mTargets, and the removal loop in UpdateLogic shifts it down
+                // whenever an earlier target is removed, so it keeps pointing at the holder.
                 r = mTargets[mHeldID].HoldAngle;
             }
 

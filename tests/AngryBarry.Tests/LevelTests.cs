@@ -147,6 +147,27 @@ namespace AngryBarry.Tests
         }
 
         [Fact]
+        public void ABystanderStaysInBarrysHandsWhenAnEarlierHolderOfItsDies()
+        {
+            Npc0Pawn mBystander = null;
+            BarryPawn mEarlierHolder = null;
+            GameRun.Run(GameRun.ToPark, (Action)(() =>
+            {
+                mBystander = new Npc0Pawn(Barry.mBodyGeometry.Position + new Vector2(60, 0), GameRun.Resources, 0, GameRun.Level);
+                mEarlierHolder = new BarryPawn(new Vector2(-5000, 450), GameRun.Resources, GameRun.Settings);
+                // The player who held it before stays first in its list.
+                mBystander.AddTarget(mEarlierHolder);
+                GameRun.Level.AddPawn(mBystander);
+            }), "20\n2 S\n40", (Action)(() =>
+            {
+                Assert.True(mBystander.Held);
+                mEarlierHolder.Health = -1;
+            }), "20");
+
+            Assert.True(mBystander.Held);
+        }
+
+        [Fact]
         public void StartPausesAndTheMenuResumesOrQuits()
         {
             GameRun.Run(GameRun.ToPark, "3 F1\n80",
