@@ -119,7 +119,7 @@ namespace AngryBarry
 
             // The low-health song is set once health drops under 20%, for example under 4 of 20;
             // the CurrentSong check keeps it from restarting every frame.
-            if (mHealthPercent < 0.2f && AudioManager.CurrentSong != 10)
+            if (mHealthPercent < 0.2f && State != "dead" && AudioManager.CurrentSong != 10)
             {
                 AudioManager.SetSong(10);
             }
@@ -134,8 +134,9 @@ namespace AngryBarry
             if (State == "null")
             {
                 oldTargetCount = mLevel.CountPawnsOfType("AgentPawn") + mLevel.CountPawnsOfType("CatLadyPawn");
+                mLifeCounter++;
                 // The 600 limit releases the boss even if earlier foes are still alive.
-                // mLifeCounter only advances on unfrozen "null" updates.
+                // mLifeCounter advances on every "null" update, including frozen ones.
                 if (oldTargetCount <= 0 || mLifeCounter > 600)
                 {
                     mFrozen = false;
@@ -145,7 +146,6 @@ namespace AngryBarry
                     mFrozen = true;
                     return;
                 }
-                mLifeCounter++;
             }
             UpdateAnimation(mGameTime, mLevel, mParticleManager, mResources, mLocalPawns);
             base.UpdateLogic(mGameTime, mLevel, mSettings, mCamera, mParticleManager, mResources, mLocalPawns);
