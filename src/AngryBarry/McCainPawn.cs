@@ -111,7 +111,7 @@ namespace AngryBarry
             // Below 20% health, for example 9 of 50, the music switches to song 10, and it is only
             // set once. A dead boss stops the music instead.
             float fr = (float)Health / (float)MaxHealth;
-            if (fr <0.2f && AudioManager.CurrentSong!= 10)
+            if (fr <0.2f && AudioManager.CurrentSong!= 10 && !State.Equals("dead"))
             {
                 AudioManager.SetSong(10);
             } else if (State.Equals("dead"))
