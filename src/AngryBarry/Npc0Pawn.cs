@@ -126,7 +126,7 @@ namespace AngryBarry
 
 			mAddForce = new Vector2();
 
-			if (mOnFloor && !mHeld)
+			if (mOnFloor && !mWasOnFloor && !mHeld)
 			{
 				PlaySound(mSoundID, mResources);
 				
