@@ -506,12 +506,11 @@ namespace AngryBarry
             
             if (mFlipInstructionsActive)
             {
-                if (mMainPlayer != null)
+                if ((mMainPlayer ?? mSecondPlayer) != null)
                 {
                     // The flip tutorial ends the first time the main player plays animation 18.
-                    // Only the main player can complete it, so if only player two is present it
-                    // never ends this way.
-                    if (mMainPlayer.CurrentAnimationID == 18)
+                    // If only player two is present, player two completes it instead.
+                    if ((mMainPlayer ?? mSecondPlayer).CurrentAnimationID == 18)
                     {
                         Trigger("flip_end", mSettings, mCamera, mResources);
                     }
@@ -519,11 +518,11 @@ namespace AngryBarry
             }
             if (mHopeInstructionsActive)
             {
-                if (mMainPlayer != null)
+                if ((mMainPlayer ?? mSecondPlayer) != null)
                 {
-                    Console.WriteLine(mMainPlayer.CurrentAnimationID);
+                    Console.WriteLine((mMainPlayer ?? mSecondPlayer).CurrentAnimationID);
                     // Likewise, the hope-shot tutorial ends on animation 19 from the main player.
-                    if (mMainPlayer.CurrentAnimationID == 19)
+                    if ((mMainPlayer ?? mSecondPlayer).CurrentAnimationID == 19)
                     {
                         Trigger("hope_end", mSettings, mCamera, mResources);
                     }
