@@ -158,7 +158,7 @@ namespace AngryBarry
             float mHealthPerc = (float)Health / (float)MaxHealth;
             // Below 20% health (under 5 of 25) song 10 is switched in, and only if it is not
             // already playing.
-            if (mHealthPerc < 0.2f && TelneRia.Engine.AudioManager.CurrentSong != 10)
+            if (mHealthPerc < 0.2f && State != "dead" && TelneRia.Engine.AudioManager.CurrentSong != 10)
             {
                 TelneRia.Engine.AudioManager.SetSong(10);
             }
@@ -251,7 +251,7 @@ namespace AngryBarry
                 // the robot is walking again.
                 if (mFireBall != null)
                 {
-                    mFireBall.SetGo(FaceRight);
+                    mFireBall.SetGo(!FaceRight);
                     mFireBall = null;
                 }
 
