@@ -158,7 +158,7 @@ namespace AngryBarry
             float HealthRatio = Health / (float)MaxHealth;
             // Below 20% health, which is under 12 of the 60 points, the song is switched to track
             // 10. The current-song check stops SetSong from being called again on every frame.
-            if (HealthRatio < 0.2f && AudioManager.CurrentSong != 10)
+            if (HealthRatio < 0.2f && AudioManager.CurrentSong != 10 && this.State != "dead")
             {
                 AudioManager.SetSong(10);
             }
