@@ -98,9 +98,9 @@ namespace AngryBarry
 
 			mAddForce = new Vector2();
 
-			// Each frame the bin rests on the floor and is not held, it plays a clang and puffs
+			// When the bin lands on the floor and is not held, it plays a clang and puffs
 			// dust at both edges. The right-hand puff is mirrored.
-			if (mOnFloor && !mHeld)
+			if (mOnFloor && !mWasOnFloor && !mHeld)
 			{
 				PlaySound(mSoundIDClang2, 0.25f, mResources);
 
