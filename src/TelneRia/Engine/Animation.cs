@@ -92,8 +92,8 @@ namespace TelneRia.Engine
         public int GetAnimate(float mAnimCounter)
         {
             int mNumFrames = mFrameGraphics.Length;
-            // Unlike CurrentFrame, this does not clamp negative counters. A negative value makes a
-            // negative index.
+            // Like CurrentFrame, negative counters are clamped to 0.
+            if (mAnimCounter < 0) mAnimCounter = 0;
             return mFrameGraphics[(int)(mAnimCounter * mAnimationSpeed % mNumFrames)];
         }
 
@@ -101,8 +101,7 @@ namespace TelneRia.Engine
 
         /// <summary>
         /// Copies the resolved frames, origin and speed, but not mAnimScale or the frame names. The
-        /// loop is bounded by the source's name count, which matches its frame array once
-        /// GetResources has run.
+        /// loop is bounded by the source's frame array length.
         /// </summary>
         public void Copy(Animation mAnimation)
         {
@@ -111,7 +110,7 @@ namespace TelneRia.Engine
 
             mFrameGraphics = new int[mAnimation.mFrameGraphics.Length];
 
-            for (int i = 0; i < mAnimation.mFrameNames.Count; i++)
+            for (int i = 0; i < mAnimation.mFrameGraphics.Length; i++)
             {
                 mFrameGraphics[i] = mAnimation.mFrameGraphics[i];
             }
