@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using TelneRia.Engine;
 using Xunit;
@@ -213,6 +214,23 @@ namespace AngryBarry.Tests
                 BeatTheBoss(typeof(WashingtonLevel), 0, "bush_2_dead", "ActEnd1Screen"));
 
             Assert.Equal("ActEndScreen", GameRun.Screen);
+        }
+
+        [Fact]
+        public void HillarysDeathStopsTheMusicAndTheTrainLevelStartsItsOwn()
+        {
+            bool mStopped = true;
+            GameRun.Run(GameRun.ToPark, (Action)(() => { Barry.SetScore(4000); GameRun.Trigger("hillary"); }), "120",
+                (Action)(() =>
+                {
+                    FighterPawn mHillary = (FighterPawn)((List<Pawn>)GameRun.Field(GameRun.Level, "mLocalPawns")).Find(mPawn => mPawn is HillaryPawn);
+                    mHillary.Health = -1;
+                }), "2", GameRun.Repeat(60, "1", () => mStopped &= AudioManager.CurrentSong == -1),
+                "600", (Action)(() => Assert.Equal("Act21Screen", GameRun.Screen)), "3 Space\n300");
+
+            Assert.True(mStopped);
+            Assert.IsType<TrainLevel>(GameRun.Level);
+            Assert.Equal(3, AudioManager.CurrentSong);
         }
 
         [Fact]

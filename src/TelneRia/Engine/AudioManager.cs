@@ -237,6 +237,7 @@ namespace TelneRia.Engine
             if (mID == -1 && mInstance != null)
             {
                 mInstance.Stop();
+                mCurrentSongID = -1;
             }
 
         }
