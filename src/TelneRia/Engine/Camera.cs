@@ -330,8 +330,8 @@ namespace TelneRia.Engine
 
             float mExtraZoom = 1f;
             // The only zoom change comes from a single target, which is cast to PlayerPawn and
-            // throws if it is any other pawn type. ForceZoomOut drops zoom toward 0.75, a wider
-            // view.
+            // throws if it is any other pawn type. ForceZoomOut raises zoom toward 1 / 0.75, a
+            // wider view.
             if (mTargets.Count == 1)
             {
                 for (int i = 0; i < mTargets.Count; i++)
@@ -341,14 +341,14 @@ namespace TelneRia.Engine
                     mExtraZoom = 1f;
                     if (mPlayer.ForceZoomOut)
                     {
-                        mExtraZoom = 0.75f;
+                        mExtraZoom = 1f / 0.75f;
                     }
                 }
             }
 
             float mChange = 0.05f;
-            // Zoom eases 5% of the remaining gap per update. From 1 to 0.75 the first step reaches
-            // 0.9875.
+            // Zoom eases 5% of the remaining gap per update. From 1 toward 1 / 0.75 the first step
+            // reaches about 1.0167.
             mZoom += ((mZoomTarget * mExtraZoom) - mZoom) * mChange;
         }
         /// <summary>
