@@ -77,8 +77,8 @@ namespace TelneRia.Engine.LevelGeometry
 
             mHalfSize = mSize / 2.0f;
             
-            Vector2 mAExtents = mACollisionPosition + (mSize / 2.0f);
-            Vector2 mAExtentsInverse = mACollisionPosition - (mSize / 2.0f);
+            Vector2 mAExtents = mACollisionPosition + (Size / 2.0f);
+            Vector2 mAExtentsInverse = mACollisionPosition - (Size / 2.0f);
             Vector2 mBExtents = mBCollisionPosition + (mCollider.Size / 2.0f);
             Vector2 mBExtentsInverse = mBCollisionPosition - (mCollider.Size / 2.0f);
 
