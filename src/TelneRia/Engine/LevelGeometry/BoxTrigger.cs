@@ -56,9 +56,9 @@ namespace TelneRia.Engine.LevelGeometry
             mReturnType = mType;
             Vector2 t = mCollider.CollisionPosition;
             Vector2 us = CollisionPosition;
-            // Recomputed from the unscaled size, so box tests ignore mScale while circle tests and
-            // Draw apply it.
-            mHalfSize = mSize / 2;
+            // Recomputed from the scaled size, so box tests apply mScale as circle tests and
+            // Draw do.
+            mHalfSize = mSize / 2*mScale;
 
             Vector2 ux = us + mHalfSize;
             Vector2 ix = us - mHalfSize;
@@ -190,6 +190,26 @@ namespace TelneRia.Engine.LevelGeometry
                     mCollisionNormal = vV;
                     return true;
                 }
+            }
+
+            // Enclosed case: the centre lies inside the box, so report the nearest edge with its
+            // plane's inward normal.
+            Vector2 mOffset = mCollider.Position - mPosition;
+            float mGapX = mHalfSizeLocal.X - Math.Abs(mOffset.X);
+            float mGapY = mHalfSizeLocal.Y - Math.Abs(mOffset.Y);
+            if (mGapX > 0 && mGapY > 0)
+            {
+                if (mGapX < mGapY)
+                {
+                    mCollisionDepth = mGapX + mCollider.Radius;
+                    mCollisionNormal = new Vector2(-Math.Sign(mOffset.X), 0);
+                }
+                else
+                {
+                    mCollisionDepth = mGapY + mCollider.Radius;
+                    mCollisionNormal = new Vector2(0, -Math.Sign(mOffset.Y));
+                }
+                return true;
             }
             return false;
 
