@@ -66,7 +66,7 @@ namespace TelneRia.Engine.LevelGeometry
             }
             //Test to see if we can make any more child nodes based on the amount of geometry in this node and
             //the maximum depth preference. If not, we're obviously a leaf node.
-            if (mNextGeometry.Count < mLeafGeometryCount || mNodes >= mMaxDepth)
+            if (mNextGeometry.Count <= mLeafGeometryCount || mNodes >= mMaxDepth)
             {
                 this.mNodeIsLeaf = true;
                 //Allocate geometry array for this node and copy children to this node
