@@ -125,7 +125,8 @@ namespace TelneRia.Engine.LevelGeometry
 
 		public Trigger(Vector2 mPosition, string mType)
 		{
-			mPosition += mSubPosition;
+			this.mPosition = mPosition + mSubPosition;
+			mSetPosition = mPosition;
 			this.mType = mType;
 		}
 
