@@ -135,6 +135,11 @@ namespace TelneRia.Engine
 								// frame holding "stop".
 								mCurrentFrame--;
 							}
+							if (mFunctionValues[layercount, functioncount] == "pause")
+							{
+								// Offsets the increment below; UnPause moves past this frame.
+								mCurrentFrame--;
+							}
 						}
 					}
 				}
@@ -176,7 +181,7 @@ namespace TelneRia.Engine
 					float mStart = mScalarStartFrames[mLayer, scalercounter];
 					float mEnd = mScalarEndFrames[mLayer, scalercounter];
 					float mAbsoluteDistance = mEnd - mStart;
-					float mDecimalTime = (mCurrentFrame - mStart) / mAbsoluteDistance;
+					float mDecimalTime = mAbsoluteDistance > 0 ? (mCurrentFrame - mStart) / mAbsoluteDistance : 1;
 					if (mDecimalTime > 1)
 					{
 						mDecimalTime = 1;
