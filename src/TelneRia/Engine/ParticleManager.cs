@@ -311,6 +311,7 @@ namespace TelneRia.Engine
                 this.mColor = mColor;
                 this.mDamp = 0.93f;
                 this.mLifeTimeFade = false;
+                this.mExplosionHits = true;
                 this.mAlpha = 1f;
                 this.mState = 0;
             }
