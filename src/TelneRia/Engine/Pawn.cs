@@ -238,7 +238,7 @@ namespace TelneRia.Engine
         /// </summary>
         public void SetAnimation(int mID, int mStartFrame, float mAnimationLoops, string mStatePop)
         {
-            this.mStartFrame = 0;
+            this.mStartFrame = mStartFrame;
             this.mAnimationLoops = mAnimationLoops;
             this.mStatePop = mStatePop;
 
