@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace AngryBarry
 {
     /// <summary>
-    /// Act 2-1 screen: shows the votes still needed and waits for button 4 on either controller.
+    /// Act 2-1 screen: shows the votes still needed and waits for A on either controller.
     /// </summary>
     class Act21Screen : BarryMenuScreen
     {
@@ -105,7 +105,7 @@ namespace AngryBarry
             this.mLastButtons = mControllers[mMainControl].GetLastState();
             this.mButtons = mControllers[mMainControl].GetState();
 
-            if (this.mButtons[4])
+            if (this.mButtons[(int)Buttons.A])
             {
                 mNewScreen = "start_game";
                 mSettings["new_level"] = 1;
@@ -121,7 +121,7 @@ namespace AngryBarry
                 this.mLastButtons = mControllers[mSecondControl].GetLastState();
                 this.mButtons = mControllers[mSecondControl].GetState();
 
-                if (this.mButtons[4])
+                if (this.mButtons[(int)Buttons.A])
                 {
                     mNewScreen = "start_game";
                     mSettings["new_level"] = 1;

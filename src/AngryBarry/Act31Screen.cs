@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace AngryBarry
 {
     /// <summary>
-    /// Act 3-1 interlude. It shows the vote count and waits for button 4 from either player to
+    /// Act 3-1 interlude. It shows the vote count and waits for A from either player to
     /// start level 2.
     /// </summary>
     class Act31Screen : BarryMenuScreen
@@ -133,9 +133,9 @@ namespace AngryBarry
 
 
             
-            // Button 4 is read while held. Either the main or the second controller can start the
+            // A is read while held. Either the main or the second controller can start the
             // game.
-            if (mButtons[4] == true)
+            if (mButtons[(int)Buttons.A] == true)
             {
                 mNewScreen = "start_game";
                 mSettings["new_level"] = 2;
@@ -149,7 +149,7 @@ namespace AngryBarry
                 mLastButtons = mControllers[mSecondController].GetLastState();
                 mButtons = mControllers[mSecondController].GetState();
 
-                if (mButtons[4] == true)
+                if (mButtons[(int)Buttons.A] == true)
                 {
                     mNewScreen = "start_game";
                     mSettings["new_level"] = 2;

@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace AngryBarry
 {
     /// <summary>
-    /// Act 3-2 screen: refills health unless on hard, and pressing button 4 sets "pause".
+    /// Act 3-2 screen: refills health unless on hard, and pressing A sets "pause".
     /// </summary>
     class Act32Screen : BarryMenuScreen
     {
@@ -71,7 +71,7 @@ namespace AngryBarry
             this.mLastButtons = mControllers[mMainControl].GetLastState();
             this.mButtons = mControllers[mMainControl].GetState();
 
-            if (this.mButtons[4])
+            if (this.mButtons[(int)Buttons.A])
             {
                 mSettings["pause"] = 1;
             }
@@ -84,7 +84,7 @@ namespace AngryBarry
                 this.mLastButtons = mControllers[mSecondControl].GetLastState();
                 this.mButtons = mControllers[mSecondControl].GetState();
 
-                if (this.mButtons[4])
+                if (this.mButtons[(int)Buttons.A])
                 {
                     mSettings["pause"] = 1;
                 }

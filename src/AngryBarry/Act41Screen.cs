@@ -119,9 +119,9 @@ namespace AngryBarry
 			mSettings.TryGetValue("main_controller", out mainController);
 			mLastButtons = mControllers[mainController].GetLastState();
 			mButtons = mControllers[mainController].GetState();
-			// Button index 4 starts the game at level 3. The press is checked on the current state
+			// A starts the game at level 3. The press is checked on the current state
 			// only, not as a fresh edge.
-			if (mButtons[4])
+			if (mButtons[(int)Buttons.A])
 			{
 				mNewScreen = "start_game";
 				mSettings["new_level"] = 3;
@@ -134,7 +134,7 @@ namespace AngryBarry
 			{
 				mLastButtons = mControllers[secondController].GetLastState();
 				mButtons = mControllers[secondController].GetState();
-				if (mButtons[4])
+				if (mButtons[(int)Buttons.A])
 				{
 					mNewScreen = "start_game";
 					mSettings["new_level"] = 3;

@@ -88,7 +88,7 @@ namespace AngryBarry
             mSettings.TryGetValue("main_controller", out num);
             this.mLastButtons = mControllers[num].GetLastState();
             this.mButtons = mControllers[num].GetState();
-            if (this.mButtons[4])
+            if (this.mButtons[(int)Buttons.A])
             {
                 mSettings["pause"] = 1;
             }
@@ -101,7 +101,7 @@ namespace AngryBarry
             {
                 this.mLastButtons = mControllers[num2].GetLastState();
                 this.mButtons = mControllers[num2].GetState();
-                if (this.mButtons[4])
+                if (this.mButtons[(int)Buttons.A])
                 {
                     mSettings["pause"] = 1;
                 }

@@ -14,7 +14,7 @@ namespace AngryBarry
 {
     /// <summary>
     /// Screen shown at the end of the first act; either the main or the second controller pressing
-    /// button 4 moves on to "act_end".
+    /// A moves on to "act_end".
     /// </summary>
     internal class ActEnd1Screen : BarryMenuScreen
     {
@@ -67,7 +67,7 @@ namespace AngryBarry
 
             mLastButtons = mControllers[mControllerID].GetLastState();
             mButtons = mControllers[mControllerID].GetState();
-            if (mButtons[4])
+            if (mButtons[(int)Buttons.A])
             {
                 mNewScreen = "act_end";
             }
@@ -83,7 +83,7 @@ namespace AngryBarry
                 mButtons = mControllers[mSecondControllerID].GetState();
                 // Either controller can end the screen; both branches set the same name, so the
                 // order of the checks does not matter.
-                if (mButtons[4])
+                if (mButtons[(int)Buttons.A])
                 {
                     mNewScreen = "act_end";
                 }

@@ -80,8 +80,8 @@ namespace AngryBarry
 			mButtons = mControllers[cControllerID].GetState();
 
 						
-			// Index 4 is Buttons.A. This reacts to a held button, not only to a fresh press.
-			if (mButtons[4]) // Press a
+			// This reacts to a held button, not only to a fresh press.
+			if (mButtons[(int)Buttons.A]) // Press a
 			{
 				mNewScreen = "game_over_screen";
 				
@@ -98,7 +98,7 @@ namespace AngryBarry
 				mButtons = mControllers[cSecondControllerID].GetState();
 
 
-				if (mButtons[4]) // Press a
+				if (mButtons[(int)Buttons.A]) // Press a
 				{
 					mNewScreen = "game_over_screen";
 

@@ -130,7 +130,7 @@ namespace AngryBarry
 
         /// <summary>
         /// Down and up move one step per press, detected by comparing this frame with the last. The
-        /// choice is launched with button 4, which is read while held, not on the press edge.
+        /// choice is launched with A, which is read while held, not on the press edge.
         /// </summary>
         public override void Update(List<ControlManager> mControllers, Dictionary<string, int> mSettings, ResourceLibrary mResources, out string mNewScreen)
         {
@@ -155,13 +155,13 @@ namespace AngryBarry
             // &&&&
             // Menu
             // &&&&
-            if (mButtons[1] == true && mLastButtons[1] == false)
+            if (mButtons[(int)Buttons.Down] == true && mLastButtons[(int)Buttons.Down] == false)
             {
                 mTimer = 0;
                 mCurrentOption += 1;
                 AudioManager.PlaySound(mSoundClick, 1.0f, 0);
             }
-            else if (mButtons[0] == true && mLastButtons[0] == false)
+            else if (mButtons[(int)Buttons.Up] == true && mLastButtons[(int)Buttons.Up] == false)
             {
                 mTimer = 0;
                 mCurrentOption -= 1;
@@ -244,7 +244,7 @@ namespace AngryBarry
             // &&&&&&&&&&&&&&
             if (mCanBuy == true)
             {
-                if (mButtons[4] == true)
+                if (mButtons[(int)Buttons.A] == true)
                 {
                     AudioManager.PlaySound(mSoundSelect, 1.0f, 0);
 
@@ -285,7 +285,7 @@ namespace AngryBarry
             }
             else
             {
-                if (mButtons[4] == true)
+                if (mButtons[(int)Buttons.A] == true)
                 {
                     AudioManager.PlaySound(mSoundSelect, 1.0f, 0);
 

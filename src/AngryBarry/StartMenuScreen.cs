@@ -57,12 +57,12 @@ namespace AngryBarry
             {
                 bool mXBOX360Start = false;
                 Boolean[] mButtons = mControllers[i].GetState();
-                // Off the Xbox, button 4 also counts as start.
+                // Off the Xbox, A also counts as start.
                 if (!Engine.mXBox)
                 {
-                    mXBOX360Start = mButtons[4];
+                    mXBOX360Start = mButtons[(int)Buttons.A];
                 }
-                if (mButtons[6] || mXBOX360Start)
+                if (mButtons[(int)Buttons.Start] || mXBOX360Start)
                 {
                     mSettings["main_controller"] = i;
                     // Any index of 3 or above maps to PlayerIndex.Four.

@@ -14,7 +14,7 @@ namespace AngryBarry
 {
     /// <summary>
     /// Story screen that scrolls a strip of background copies and moves on to "story_1" when either
-    /// player presses button 4.
+    /// player presses A.
     /// </summary>
     class Story0Screen : BarryMenuScreen
     {
@@ -88,7 +88,7 @@ namespace AngryBarry
             mLastButtons = mControllers[mMainController].GetLastState();
             mButtons = mControllers[mMainController].GetState();
 
-            if (mButtons[4])
+            if (mButtons[(int)Buttons.A])
             {
                 mNewScreen = "story_1";
             }
@@ -104,7 +104,7 @@ namespace AngryBarry
                 mLastButtons = mControllers[mSecondController].GetLastState();
                 mButtons = mControllers[mSecondController].GetState();
 
-                if (mButtons[4])
+                if (mButtons[(int)Buttons.A])
                 {
                     mNewScreen = "story_1";
                 }

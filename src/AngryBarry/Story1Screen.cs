@@ -14,7 +14,7 @@ using TelneRia.Engine;
 namespace AngryBarry
 {
     /// <summary>
-    /// Story screen that scrolls copies of its art and starts the first act when button 4 is
+    /// Story screen that scrolls copies of its art and starts the first act when A is
     /// pressed on either controller.
     /// </summary>
     class Story1Screen :BarryMenuScreen
@@ -79,7 +79,7 @@ namespace AngryBarry
             mLastButtons = mControllers[mMainController].GetLastState();
             mButtons = mControllers[mMainController].GetState();
 
-            if (mButtons[4])
+            if (mButtons[(int)Buttons.A])
             {
                 mNewScreen = "act_1-1";
             }
@@ -93,7 +93,7 @@ namespace AngryBarry
                 mLastButtons = mControllers[mSecondController].GetLastState();
                 mButtons = mControllers[mSecondController].GetState();
 
-                if (mButtons[4])
+                if (mButtons[(int)Buttons.A])
                 {
                     mNewScreen = "act_1-1";
                 }
