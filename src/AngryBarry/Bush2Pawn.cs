@@ -91,9 +91,9 @@ namespace AngryBarry
             this.mPositionList.Add(new Vector2(mPosition.X, 270f));
             for (int i = 0; i < this.mPosCount - 2; i++)
             {
-                int num = this.mRandom.Next(300, 1400);
-                int num2 = this.mRandom.Next(50, 270);
-                this.mPositionList.Add(new Vector2((float)num, (float)num2));
+                int mX = this.mRandom.Next(300, 1400);
+                int mY = this.mRandom.Next(50, 270);
+                this.mPositionList.Add(new Vector2(mX, mY));
             }
             this.mSparkleAnimation = 16;
             this.mHealthBar = true;
@@ -115,7 +115,7 @@ namespace AngryBarry
             // This fixed-seed generator is created but never read here. The random choices below
             // all use mRandom.
             this.mRnd = new Random(574684);
-            this.mAttackDistance = (float)(110 + this.mRandom.Next(0, 10));
+            this.mAttackDistance = 110 + this.mRandom.Next(0, 10);
             this.State = "attack";
             this.mHealthBarAdjust = new Vector2(0f, -70f);
             this.mStartPosition = mPosition;
@@ -147,7 +147,7 @@ namespace AngryBarry
             {
                 // Every assignment adds a random 0..9 on top of the given value, so reading the
                 // property back never returns exactly what was set.
-                this.mAttackDistance = value + (float)this.mRandom.Next(0, 10);
+                this.mAttackDistance = value + this.mRandom.Next(0, 10);
             }
         }
 
@@ -188,10 +188,10 @@ namespace AngryBarry
                 this.mDeathTimer++;
             }
             this.mLevelLayer = 1;
-            float num = (float)this.Health / (float)this.MaxHealth;
+            float mHealthRatio = (float)this.Health / this.MaxHealth;
             // At 80% health this fires once: it plays a sound, flashes the screen, and starts the
             // 180-frame timer before a ShoePawn drops over the target.
-            if (num < 0.8f && !this.mShoe)
+            if (mHealthRatio < 0.8f && !this.mShoe)
             {
                 AudioManager.PlaySound("magic", 1f, 0f);
                 this.mShoe = true;
@@ -199,7 +199,7 @@ namespace AngryBarry
             }
             // Below 20% health song 10 is forced while alive. Once dead, the song is set to -1
             // instead.
-            if (num < 0.2f && AudioManager.CurrentSong != 10 && this.State != "dead")
+            if (mHealthRatio < 0.2f && AudioManager.CurrentSong != 10 && this.State != "dead")
             {
                 AudioManager.SetSong(10);
             }
@@ -235,12 +235,11 @@ namespace AngryBarry
                     this.State = "attack";
                 }
             }
-            // Index of the segment being flown: from waypoint num2 to num3, both wrapped into
+            // Index of the segment being flown: from waypoint mFrom to mTo, both wrapped into
             // 0..mPosCount-1.
-            int num2 = this.mPositionIndex % this.mPosCount;
-            int num3 = (this.mPositionIndex + 1) % this.mPosCount;
-            Vector2 value = this.mPositionList[num3] - this.mPositionList[num2];
-            Vector2 value2 = value;
+            int mFrom = this.mPositionIndex % this.mPosCount;
+            int mTo = (this.mPositionIndex + 1) % this.mPosCount;
+            Vector2 mSegment = this.mPositionList[mTo] - this.mPositionList[mFrom];
             float amount = 0f;
             if (this.State == "attack" || this.State == "escape")
             {
@@ -250,7 +249,7 @@ namespace AngryBarry
                     // not in time. A 300-unit segment takes 100 frames. If two consecutive
                     // waypoints are equal, the length is zero, the division gives infinity or NaN,
                     // and NaN fails the >= 1 test.
-                    amount = (float)this.mPositionLerpCounter * 3f / value.Length();
+                    amount = this.mPositionLerpCounter * 3f / mSegment.Length();
                     if (amount >= 1f)
                     {
                         // When a segment ends, there is a 1 in 5 chance to switch lane while not
@@ -277,8 +276,8 @@ namespace AngryBarry
                             this.mPositionList[0] = this.mPositionList[1];
                         }
                     }
-                    float x = MathHelper.Lerp(this.mPositionList[num2].X, this.mPositionList[num3].X, amount);
-                    float y = MathHelper.Lerp(this.mPositionList[num2].Y, this.mPositionList[num3].Y, amount);
+                    float x = MathHelper.Lerp(this.mPositionList[mFrom].X, this.mPositionList[mTo].X, amount);
+                    float y = MathHelper.Lerp(this.mPositionList[mFrom].Y, this.mPositionList[mTo].Y, amount);
                     this.mLastLastPosition = this.mLastPosition;
                     this.mLastPosition = this.mBodyGeometry.Position;
                     this.mBodyGeometry.Position = new Vector2(x, y);
@@ -288,7 +287,7 @@ namespace AngryBarry
             {
                 // The sprite faces against the travel direction (FaceRight when moving left). It
                 // is frozen while shooting so the laser keeps its direction.
-                if (value2.X < 0f)
+                if (mSegment.X < 0f)
                 {
                     this.FaceRight = true;
                 }
@@ -318,7 +317,7 @@ namespace AngryBarry
                 this.mShoot = true;
                 this.mShieldTimer = 375;
             }
-            Vector2 vector2 = default(Vector2);
+            Vector2 mBeamDirection = default(Vector2);
 
             if (this.mShoot)
             {
@@ -326,30 +325,30 @@ namespace AngryBarry
                 // in front, on the floor line of the lane the boss is currently in.
                 if (this.Shooting)
                 {
-                    float num4 = 0f;
-                    float value3 = 0f;
+                    float mFloor = 0f;
+                    float mSparkOffset = 0f;
                     float mUpperLevelPosition = ((AngryBarryLevel)mLevel).mUpperLevelPosition;
                     float mLowerLevelPosition = ((AngryBarryLevel)mLevel).mLowerLevelPosition;
                     if (this.mBodyGeometry.PerspectiveScale < 1.06f)
                     {
-                        num4 = mLowerLevelPosition;
+                        mFloor = mLowerLevelPosition;
                     }
                     else
                     {
-                        num4 = mUpperLevelPosition;
+                        mFloor = mUpperLevelPosition;
                     }
                     if (!this.FaceRight)
                     {
-                        value3 = 220f;
+                        mSparkOffset = 220f;
                     }
                     else
                     {
-                        value3 = -220f;
+                        mSparkOffset = -220f;
                     }
-                    Vector2 position = new Vector2(this.mBodyGeometry.Position.X + value3, num4 + 35f);
+                    Vector2 position = new Vector2(this.mBodyGeometry.Position.X + mSparkOffset, mFloor + 35f);
                     // Only the direction of this vector is used below. It is set on every frame
                     // the beam is fully on, whether or not a spark spawns.
-                    vector2 = new Vector2(value3, num4 + 35f);
+                    mBeamDirection = new Vector2(mSparkOffset, mFloor + 35f);
                     if (this.mRandom.Next(0, 8) == 0)
                     {
                         mParticleManager.AddParticle(position, 2f, 100f, default(Vector2), default(Vector2), true, this.mExplosionBlueAnim, true, SpriteEffects.None, 0f, this.mBodyGeometry.PerspectiveScale, Color.White, this.LevelLayer);
@@ -364,11 +363,11 @@ namespace AngryBarry
             if (this.Shooting)
             {
                 this.mTriggers[0].Enabled = true;
-                vector2.Normalize();
+                mBeamDirection.Normalize();
                 // Steps the hit box along the beam at 0, 180, 360 and 540 units, cycling each
                 // frame, so four frames cover the whole length.
-                float num5 = (float)(this.mLaserAnimCounter % 4 * 180);
-                this.mTriggers[0].Position = this.mBodyGeometry.Position + vector2 * num5;
+                float mBeamStep = this.mLaserAnimCounter % 4 * 180;
+                this.mTriggers[0].Position = this.mBodyGeometry.Position + mBeamDirection * mBeamStep;
             }
             this.mShootTimer++;
             if (this.mCurrentAnimationID != 2)
@@ -395,33 +394,33 @@ namespace AngryBarry
             {
                 this.mBodyGeometry.KillVelocityX();
                 this.mBodyGeometry.KillVelocityY();
-                int num6 = 8;
+                int mExplosionInterval = 8;
                 if (this.Health < 0)
                 {
-                    num6 = 2;
+                    mExplosionInterval = 2;
                 }
                 if (this.Health < 0)
                 {
                     base.ExplosionSounds(this.mMainAnimationCounter);
                 }
-                // With num6 at 2, an explosion spawns every other frame. Offsets are random
+                // With mExplosionInterval at 2, an explosion spawns every other frame. Offsets are random
                 // directions up to 140 units, raised by 40.
-                if (this.mMainAnimationCounter % (float)num6 == 0f)
+                if (this.mMainAnimationCounter % mExplosionInterval == 0f)
                 {
                     int id = this.mExplosionBlueAnim;
-                    float num7 = 1f;
+                    float mExplosionScale = 1f;
                     if (this.Health < 0)
                     {
                         id = this.mExplosionAnim;
-                        num7 = 2.2f;
+                        mExplosionScale = 2.2f;
                     }
-                    float x2 = (float)(this.mRandom.Next(0, 200) - 100);
-                    float y2 = (float)(this.mRandom.Next(0, 200) - 100);
-                    Vector2 value4 = new Vector2(x2, y2);
-                    value4.Normalize();
-                    value4 *= (float)this.mRandom.Next(0, 140);
-                    value4 -= new Vector2(0f, 40f);
-                    mParticleManager.AddParticle(this.mBodyGeometry.Position + value4, num7, 100f, default(Vector2), default(Vector2), true, id, true, SpriteEffects.None, 0f, this.mBodyGeometry.PerspectiveScale, Color.White, this.LevelLayer);
+                    float x2 = this.mRandom.Next(0, 200) - 100;
+                    float y2 = this.mRandom.Next(0, 200) - 100;
+                    Vector2 mSpot = new Vector2(x2, y2);
+                    mSpot.Normalize();
+                    mSpot *= this.mRandom.Next(0, 140);
+                    mSpot -= new Vector2(0f, 40f);
+                    mParticleManager.AddParticle(this.mBodyGeometry.Position + mSpot, mExplosionScale, 100f, default(Vector2), default(Vector2), true, id, true, SpriteEffects.None, 0f, this.mBodyGeometry.PerspectiveScale, Color.White, this.LevelLayer);
                 }
             }
             if (this.Health < 0)
@@ -514,12 +513,12 @@ namespace AngryBarry
         public override void Draw(SpriteBatch mSpriteBatch, bool mToTarget, float mZoomModify, float mAngleModify, Camera mCamera, ResourceLibrary mResources)
         {
             // The body tilts up to 28 degrees with the attack movie scalar, mirrored by facing.
-            float num = -MathHelper.ToRadians(28f);
+            float mTilt = -MathHelper.ToRadians(28f);
             if (!this.mFaceRight)
             {
-                num *= -1f;
+                mTilt *= -1f;
             }
-            mAngleModify += this.mAttackMovie.GetScalar(0) * num;
+            mAngleModify += this.mAttackMovie.GetScalar(0) * mTilt;
             base.Draw(mSpriteBatch, mToTarget, mZoomModify, mAngleModify, mCamera, mResources);
             if (this.Shooting)
             {
@@ -529,16 +528,16 @@ namespace AngryBarry
                     effects = SpriteEffects.None;
                 }
                 Texture2D texture = mResources.GetTexture(this.mLaserFrames[this.mLaserAnimCounter % 2]);
-                Vector2 value = new Vector2((float)texture.Width, (float)texture.Height);
+                Vector2 mLaserSize = new Vector2(texture.Width, texture.Height);
                 // The laser origin is near the right edge and top of its texture, mirrored when
                 // facing left, so the beam extends out from the body.
-                Vector2 value2 = new Vector2(0.94f, 0.04f);
+                Vector2 mLaserOrigin = new Vector2(0.94f, 0.04f);
                 if (!this.FaceRight)
                 {
-                    value2.X = 1f - value2.X;
+                    mLaserOrigin.X = 1f - mLaserOrigin.X;
                 }
                 Color color = new Color(255, 255, 255, (byte)(this.mAlpha * 255f));
-                mCamera.DrawSprite(mSpriteBatch, texture, this.mBodyGeometry.Position, color, 0f, value2 * value, new Vector2(1.2f), effects, this.mBodyGeometry.PerspectiveScale * mZoomModify);
+                mCamera.DrawSprite(mSpriteBatch, texture, this.mBodyGeometry.Position, color, 0f, mLaserOrigin * mLaserSize, new Vector2(1.2f), effects, this.mBodyGeometry.PerspectiveScale * mZoomModify);
             }
         }
 
