@@ -82,25 +82,25 @@ namespace AngryBarry
         {
             // Forced to 1 every frame while this screen is active.
             mSettings["sub_level"] = 1;
-            int num = 0;
+            int cControllerID = 0;
             mNewScreen = "";
             // If the key is missing, this falls back to controller 0.
-            mSettings.TryGetValue("main_controller", out num);
-            this.mLastButtons = mControllers[num].GetLastState();
-            this.mButtons = mControllers[num].GetState();
+            mSettings.TryGetValue("main_controller", out cControllerID);
+            this.mLastButtons = mControllers[cControllerID].GetLastState();
+            this.mButtons = mControllers[cControllerID].GetState();
             if (this.mButtons[(int)Buttons.A])
             {
                 mSettings["pause"] = 1;
             }
-            int num2 = 0;
-            mSettings.TryGetValue("second_controller", out num2);
+            int cSecondControllerID = 0;
+            mSettings.TryGetValue("second_controller", out cSecondControllerID);
             // A second controller is polled only for an index from 0 to 3. Its state replaces the
             // first controller's stored buttons, so the fields end up holding the second pad when
             // one is set.
-            if (num2 >= 0 && num2 <= 3)
+            if (cSecondControllerID >= 0 && cSecondControllerID <= 3)
             {
-                this.mLastButtons = mControllers[num2].GetLastState();
-                this.mButtons = mControllers[num2].GetState();
+                this.mLastButtons = mControllers[cSecondControllerID].GetLastState();
+                this.mButtons = mControllers[cSecondControllerID].GetState();
                 if (this.mButtons[(int)Buttons.A])
                 {
                     mSettings["pause"] = 1;
@@ -124,9 +124,9 @@ namespace AngryBarry
                 // Each copy's offset runs from -1 to 2 and wraps every 360 frames. Four copies
                 // spaced one screen apart keep the strip filled while it scrolls. The top and
                 // bottom strips move in opposite directions.
-                float num = ((float)i + (float)this.mDrawTimer / 120f) % 3f - 1f;
-                mCamera.DrawUI(mSpriteBatch, this.mBackground, new Vector2(0.5f + num, 1.335f), Color.White, 0f, originInCenter, new Vector2(1f), SpriteEffects.FlipVertically);
-                mCamera.DrawUI(mSpriteBatch, this.mBackground, new Vector2(0.5f - num, -0.335f), Color.White, 0f, originInCenter, new Vector2(1f), SpriteEffects.FlipVertically);
+                float cOffset = ((float)i + (float)this.mDrawTimer / 120f) % 3f - 1f;
+                mCamera.DrawUI(mSpriteBatch, this.mBackground, new Vector2(0.5f + cOffset, 1.335f), Color.White, 0f, originInCenter, new Vector2(1f), SpriteEffects.FlipVertically);
+                mCamera.DrawUI(mSpriteBatch, this.mBackground, new Vector2(0.5f - cOffset, -0.335f), Color.White, 0f, originInCenter, new Vector2(1f), SpriteEffects.FlipVertically);
             }
             base.Draw(mSpriteBatch, mCamera, mResources, mLoading);
             mSpriteBatch.End();
