@@ -1252,7 +1252,7 @@ namespace AngryBarry
             }
 
             // The attacker handles its confirmation here. It pauses for its own hitch and asks the
-            // victim to bleed toward the side away from this pawn. xfoo flips the depth sign,
+            // victim to bleed toward the side away from this pawn. mDepthSign flips the depth sign,
             // which Bleed uses to mirror the sprite. The flash timer gates this against repeats.
             if (mColliderType == "connected")
             {
@@ -1264,17 +1264,17 @@ namespace AngryBarry
 
                     // mTriggers[0] is read without the count check used in the combo branch.
                     Vector2 dir = mTriggers[0].Position - mBodyGeometry.Position;
-                    bool mFoo = (dir.X > 0);
+                    bool mTriggerToRight = (dir.X > 0);
 
-                    float xfoo = -1;
-                    if (!mFoo)
+                    float mDepthSign = -1;
+                    if (!mTriggerToRight)
                     {
-                        xfoo = 1;
+                        mDepthSign = 1;
                     }
 
-                    bool ubah = mColliderPawn.GetHit(this, "blood", 0, mTriggers[0].Position, mHitDepth * xfoo, mResources, mParticleManager);
+                    bool mBled = mColliderPawn.GetHit(this, "blood", 0, mTriggers[0].Position, mHitDepth * mDepthSign, mResources, mParticleManager);
 
-                    if (ubah)
+                    if (mBled)
                     {
                         HitBanner(mHitNormal, mHitDepth, mColliderPawn, mResources, mParticleManager, mColliderType);
                     }
