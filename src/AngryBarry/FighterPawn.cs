@@ -806,19 +806,19 @@ namespace AngryBarry
                         {
                             if (State != "escape" && State != "attack" && State != "struck")
                             {
-                                float OLDmMinDist = float.MaxValue;
-                                int cID2 = -1;
+                                float mMinDist = float.MaxValue;
+                                int cID = -1;
                                 for (int h = 0; h < mTargets.Count; h++)
                                 {
                                     Vector2 cv = mBodyGeometry.Position - mTargets[h].mBodyGeometry.Position;
                                     float cl = cv.Length();
-                                    if (cl < OLDmMinDist)
+                                    if (cl < mMinDist)
                                     {
-                                        cID2 = h;
-                                        OLDmMinDist = cl;
+                                        cID = h;
+                                        mMinDist = cl;
                                     }
                                 }
-                                mTarget = mTargets[cID2];
+                                mTarget = mTargets[cID];
                             }
                         }
                     }
