@@ -31,8 +31,8 @@ namespace AngryBarry
             mPlatformCollision = false;
             mPawnCollisionDetection = true;
             mCollisionResponse = false;
-            AddAnimation("chicken_piece_collected", mResources);
             AddAnimation("chicken_piece", mResources);
+            AddAnimation("chicken_piece_collected", mResources);
             mBodyGeometry = new Box(mPosition, new Vector2(30, 12), 1.2f);
             mRnd = new Random(574684);
             mFighterLayer = 166502;

@@ -169,6 +169,17 @@ namespace AngryBarry.Tests
         }
 
         [Fact]
+        public void AChickenPieceShowsItsPieceUntilItIsCollected()
+        {
+            string mPrinted = GameRun.Run(GameRun.ToPark, (Action)(() =>
+                GameRun.Level.AddPawn(new ChickenPiecePawn(Barry.mBodyGeometry.Position + new Vector2(300, 0), GameRun.Resources))),
+                "5\nscreen");
+
+            Assert.Contains("texture=Animation/Particles/Chicken_Piece/Normal/1", mPrinted);
+            Assert.DoesNotContain("Chicken_Piece/Collected", mPrinted);
+        }
+
+        [Fact]
         public void StartPausesAndTheMenuResumesOrQuits()
         {
             GameRun.Run(GameRun.ToPark, "3 F1\n80",

@@ -96,11 +96,11 @@ namespace TelneRia.Engine
                 mControlButtons[(int)Buttons.A] =
                     mPadState.Buttons.A == ButtonState.Pressed;
                 mControlButtons[(int)Buttons.Y] =
-                    mPadState.Buttons.B == ButtonState.Pressed;
+                    mPadState.Buttons.Y == ButtonState.Pressed;
                 mControlButtons[(int)Buttons.X] =
                     mPadState.Buttons.X == ButtonState.Pressed;
                 mControlButtons[(int)Buttons.B] =
-                    mPadState.Buttons.Y == ButtonState.Pressed;
+                    mPadState.Buttons.B == ButtonState.Pressed;
 
                 // Stick input only ever sets directions to true, so it adds to the D-pad and never
                 // clears a pressed one.

@@ -24,11 +24,14 @@ namespace TelneRia.Engine.LevelGeometry {
             mCollisionNormal = new Vector2();
             mCollisionDepth = 0.0f;
 
-            // When the centres coincide, distance is 0 and Normalize yields NaN, so the normal is
-            // not usable in that case.
+            // When the centres coincide there is no direction to normalize, so the normal is
+            // taken along +X.
             Vector2 direction = mCollider.CollisionPosition - CollisionPosition;
             float distance = direction.Length();
-            direction.Normalize();
+            if (distance > 0.0f)
+                direction.Normalize();
+            else
+                direction = new Vector2(-1.0f, 0.0f);
 
             float lColliderRadius = mCollider.Radius;
             float lRadius = Radius;
