@@ -169,7 +169,7 @@ namespace AngryBarry.Tests
         }
 
         [Fact]
-        public void AChickenPieceShowsItsPieceUntilItIsCollected()
+        public void AnUncollectedChickenPieceShowsItsPieceArt()
         {
             string mPrinted = GameRun.Run(GameRun.ToPark, (Action)(() =>
                 GameRun.Level.AddPawn(new ChickenPiecePawn(Barry.mBodyGeometry.Position + new Vector2(300, 0), GameRun.Resources))),
